@@ -1,0 +1,15 @@
+using System;
+
+namespace Com.Norritor.Cake.CakeApp.Model.Reports
+{
+	using Com.Norritor.Cake.CakeApp.Model.Reports.RicheditAdapters;
+	public class DateTimeProvider : IDateTimeProvider
+	{
+		/// <summary>
+		/// Returns local time, not UTC.
+		/// </summary>
+		public DateTime GetCurrentDateTime() {
+			return DateTime.Now;
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using Com.Norritor.Cake.CakeApp.Utilities;
+using System;
+using System.ComponentModel;
+using System.Drawing;
+
+namespace Com.Norritor.Cake.CakeApp.UI
+{
+    public static class UIUtils
+    {
+    public const string SettingsSubPath = "/Norritor/CAKE";
+
+    public static Color Greyify(Color c, bool addGrey)
+    {
+      if (!addGrey)
+      {
+        return c;
+      }
+      // Moves each channel halfway towards 192, for example 0 becomes 96 and 255 becomes 223,
+      // giving a paler version of the colour.
+      return Color.FromArgb(192 + (c.R - 192) / 2, 192 + (c.G - 192) / 2, 192 + (c.B - 192) / 2);
+    }
+    /// <summary>
+    /// reads the Description(string) attribute of an enum and returns String value
+    /// </summary>
+    public static string GetDescription(this IConvertible currentEnum)
+    {
+      var field = currentEnum.GetType().GetField(currentEnum.ToString());
+      var desc = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+      return desc == null ? currentEnum.ToString() : desc.Description;
+    }
+
+    /// <summary>
+    /// A fit name without a data set part never matches, not even a null data set name.
+    /// </summary>
+    public static bool FitMatchesDataSet(string fitName, string dataSetName)
+    {
+      var identifier = new UniqueFitIdentifier(fitName);
+            if (identifier.DataSet == null)
+            {
+                return false;
+            }
+      return dataSetName == identifier.DataSet;
+        }
+    }
+}

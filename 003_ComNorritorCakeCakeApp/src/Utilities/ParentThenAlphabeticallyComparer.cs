@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+namespace Com.Norritor.Cake.CakeApp.Utilities;
+
+/// <summary>
+/// Orders "Parent" before every other name and sorts the rest by invariant culture, so null inputs
+/// throw instead of sorting.
+/// </summary>
+public class ParentThenAlphabeticallyComparer : IComparer<string>
+{
+	public int Compare(string? x, string? y)
+	{
+		ArgumentNullException.ThrowIfNull(x);
+		ArgumentNullException.ThrowIfNull(y);
+
+		if (x.Equals(y, StringComparison.InvariantCulture))
+		{
+			return 0;
+		}
+		
+		if (x.Equals("Parent", StringComparison.InvariantCulture))
+		{
+			return -1;
+		}
+		
+		if (y.Equals("Parent", StringComparison.InvariantCulture))
+		{
+			return 1;
+		}
+
+		return string.Compare(x, y, StringComparison.InvariantCulture);
+	}
+}

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Markup;
 using CommunityToolkit.Mvvm.Messaging;
@@ -20,6 +21,18 @@ namespace Com.Norritor.Cake.Wpf
             // Register view models
             services.AddTransient<StartupDialogViewModel>();
 
+            // WPF does not exist on Mono, where the start-up dialog is skipped: the XAML language is left unset.
+            if (Type.GetType("Mono.Runtime") != null) {
+                return;
+            }
+            SetXamlLanguage();
+        }
+
+        /// <summary>
+        /// Kept apart so that Mono never compiles this WPF-touching code.
+        /// </summary>
+        private static void SetXamlLanguage()
+        {
             // Set the default language for XAML elements
             // Ref: https://learn.microsoft.com/en-us/dotnet/desktop/wpf/advanced/how-to-enable-xml-language-attribute-handling-in-your-application
             XmlLanguage xmlLang = XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag);

@@ -13,6 +13,7 @@ namespace Deploy
             if (!System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Linux))
             {
                 context.Error("only linux is supported");
+                return;
             }
 
             // Only the major part of the version is kept, so "8.0.3" becomes "8". A single

@@ -13,7 +13,7 @@ namespace Deploy
         public override async Task RunAsync(Cake.Core.ICakeContext context)
         {
             _ = await context.RunProcess(
-                new RunProcessConfig("lodctr ", "/r")
+                new RunProcessConfig("lodctr", "/r")
                     .WithSudo()
                 );
         }

@@ -1,11 +1,5 @@
 using System;
 
-#if !DEBUG
-  // Allows release reports to occur in places that may not fully resolve the localisation
-  // i.e. a NaN end point being replace by a blank on screen instead of crashing with format error
-  [assembly: System.Resources.NeutralResourcesLanguage("en-gb", System.Resources.UltimateResourceFallbackLocation.Satellite, AllowUnresolvedReplacement = true)]
-#endif
-
 namespace Com.Norritor.Cake.CakeApp;
 
 /// <summary>

@@ -95,7 +95,6 @@ namespace Com.Norritor.Cake.CakeApp
       // which means before the splash screen.
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
-      Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
 
       // The splash screen is the owner for critical errors until the main form is activated or
       // closed.
@@ -150,7 +149,7 @@ namespace Com.Norritor.Cake.CakeApp
     {
       ApplicationConfiguration app = CAKEConfigurationManager.ApplicationConfiguration;
 
-      if (app.PreferredPaperSize == PreferredPaperSize.NotSpecified)
+      if (app.PreferredPaperSize == PreferredPaperSize.NotSet)
       {
         // Canadian and US locales get US Letter, and every other locale gets A4.
         if (CultureInfo.CurrentCulture.EnglishName.Contains("Canada") ||
@@ -173,7 +172,7 @@ namespace Com.Norritor.Cake.CakeApp
 
       // Fills in the guideline mode only when it is not specified. North American locales get Epa,
       // Chinese locales get Icama, and all others get Focus.
-      if (app.ApplicationMode == Model.KineticsGuidelines.NotSpecified)
+      if (app.ApplicationMode == Model.KineticsGuidelines.NotSet)
       {
         string currentCultureEnglishName = CultureInfo.CurrentCulture.EnglishName;
 

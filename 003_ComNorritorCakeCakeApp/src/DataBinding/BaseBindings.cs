@@ -13,7 +13,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        public void NotifyMultiple(string[] propertyNames)
+        public void NotifyMultiple(params string[] propertyNames)
         {
             foreach (string propertyName in propertyNames)
             {

@@ -72,6 +72,20 @@ public class FitSummariesPanelBindings : BaseBindings
         NotifyPropertyChanged("FitSummariesDataTable");
     }
 
+    /// <summary>
+    /// Rebuilds the table only when the fit steps of the completed fits differ from those the
+    /// table was last built from, compared by their ids in order.
+    /// </summary>
+    public void UpdateFitSummariesTableIfFitsHaveChanged()
+    {
+        var fitsInModel = source.CompletedFits.SelectMany(x => x.Steps).Select(x => x.Id).ToList();
+        if (!fitsInModel.SequenceEqual(currentFitsInTable))
+        {
+            currentFitsInTable = fitsInModel;
+            UpdateFitSummariesTable();
+        }
+    }
+
     public void RefreshCollapsedCompartments()
     {
         // Substances in this list get one placeholder column instead of the full set of statistic

@@ -29,6 +29,29 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
         private IList<IList<PointD>> displaySeries;
 
         private bool isBlankChart;
+
+        /// <summary>
+        /// The chart plots one compartment at a time, so the base chart gets a single placeholder
+        /// compartment: SetSeries then addresses series by absolute index. The chart is rebuilt
+        /// whenever the panel bindings announce new display series or refresh everything.
+        /// </summary>
+        public PropertyPanelChart(DataModel model, System.Windows.Forms.DataVisualization.Charting.Chart chart,
+            PropertyPanelBindings bindings, DataPanelBindings dataBindings, IEnumerable<FitMetCurve> curves)
+            : base(model, chart, new List<string> { Compartment.ParentName }, FitChartMode.ObservedAndFit, curves)
+        {
+            this.bindings = bindings;
+            this.dataBindings = dataBindings;
+
+            bindings.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == null || e.PropertyName == nameof(PropertyPanelBindings.DisplaySeries))
+                {
+                    displaySeries = bindings.DisplaySeries;
+                    UpdateChart();
+                }
+            };
+        }
+
         /// <summary>
         /// Raises change notification through the panel bindings so bound controls can react when
         /// the chart switches between blank and populated.
@@ -120,10 +143,10 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 ClearChart();
                 return;
             }
-            // Soil mode plots the bare compartment. Each ticked water-sediment item adds a
+            // Default (soil) mode plots the bare compartment. Each ticked water-sediment item adds a
             // suffixed name, so "Parent" with Water and Total selected gives "Parent_W" and
             // "Parent_Total".
-            if (Model.StudyOptions.StudyMode == StudyMode.Soil)
+            if (Model.StudyOptions.StudyMode == StudyMode.Default)
             {
                 subcompartmentNames.Add(compartmentName);
             }
@@ -261,7 +284,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 List<PointD> selectedFit = fitResults.GetFit(compartmentName);
                 UniqueFitIdentifier uniqueFitIdentifier = new UniqueFitIdentifier(folderName);
 
-                Series fitSeries = Model.StudyOptions.StudyMode == StudyMode.Soil ?
+                Series fitSeries = Model.StudyOptions.StudyMode == StudyMode.Default ?
                     Chart.Series.Add($"Fit {uniqueFitIdentifier.FitName}") :
                     Chart.Series.Add($"Fit {uniqueFitIdentifier.FitName} {compartmentName}");
 
@@ -269,7 +292,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 // In water-sediment mode the color key is the data set plus compartment name, such
                 // as "A Parent_W". This only matches the map when the compartment is named Parent;
                 // otherwise the lookup throws KeyNotFoundException.
-                string fitIndex = Model.StudyOptions.StudyMode == StudyMode.Soil ?
+                string fitIndex = Model.StudyOptions.StudyMode == StudyMode.Default ?
                     uniqueFitIdentifier.DataSet :
                     uniqueFitIdentifier.DataSet+" "+compartmentName;
                 fitSeries.Color = plotColors[fitIndex];

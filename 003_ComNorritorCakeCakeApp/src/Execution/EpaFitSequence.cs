@@ -15,7 +15,7 @@ namespace Com.Norritor.Cake.CakeApp.Execution
 
         public EpaFitSequence(Compartment sfoCompartment, Compartment dfopCompartment, Compartment ioreCompartment, IParameterEstimator parameterEstimator)
         {
-            ArgumentNullException.ThrowIfNull(parameterEstimator, nameof(parameterEstimator));
+            _ = parameterEstimator ?? throw new ArgumentNullException(nameof(parameterEstimator));
 
             if(sfoCompartment.HasMetabolites || dfopCompartment.HasMetabolites || ioreCompartment.HasMetabolites)
             {

@@ -7,9 +7,7 @@ namespace Com.Norritor.Cake.CakeApp.Execution
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
-    using Com.Norritor.Cake.CakeApp.Execution.ModelSet;
     using Com.Norritor.Cake.CakeApp.Model;
-    using Com.Norritor.Cake.CakeApp.Resources;
     using Com.Norritor.Cake.CakeApp.Utilities;
 
     [Serializable]

@@ -82,6 +82,17 @@ namespace Com.Norritor.Cake.CakeApp.Execution
             }
         }
 
+        /// <summary>
+        /// A compartment whose metabolites are none of them in the step yet sends its whole
+        /// outflow to the sink; otherwise it is fitted with the metabolites that are.
+        /// </summary>
+        private FitState FitStateForCompartment(Compartment compartment, IEnumerable<Compartment> compartmentsInStep)
+        {
+            return compartment.HasMetabolites && !compartment.Metabolites.Any(compartmentsInStep.Contains)
+                ? FitState.FIT_TO_SINK
+                : FitState.ACTIVE;
+        }
+
         protected override void ApplyInitialValues(int stepNumber)
         {
             // Implicit flow fractions are derived, so any initial values for them are dropped

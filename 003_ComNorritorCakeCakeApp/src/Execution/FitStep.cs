@@ -281,8 +281,8 @@ namespace Com.Norritor.Cake.CakeApp.Execution
         /// </summary>
         public static void ApplyInitials(Compartment root, Dictionary<string, double> initials)
         {
-            ArgumentNullException.ThrowIfNull(root, "root");
-            ArgumentNullException.ThrowIfNull(initials, "initials");
+            _ = root ?? throw new ArgumentNullException("root");
+            _ = initials ?? throw new ArgumentNullException("initials");
 
             if (initials.ContainsKey(root.Name + "_0"))
             {
@@ -612,7 +612,11 @@ namespace Com.Norritor.Cake.CakeApp.Execution
 
         private string LookupMappedName(string compartmentName)
         {
-            return lookupNames[compartmentName];
+            // Water-sediment phases (Parent_W, Parent_S) are not in the map: they take their
+            // compartment's name plus the phase suffix; any other unknown name is kept as it is.
+            string baseName = compartmentName.EndsWith("_W", StringComparison.Ordinal) || compartmentName.EndsWith("_S", StringComparison.Ordinal) ? compartmentName.Substring(0, compartmentName.Length - 2) : compartmentName;
+            return lookupNames.TryGetValue(compartmentName, out string? name) ? name
+                : lookupNames.TryGetValue(baseName, out name) ? name + compartmentName.Substring(baseName.Length) : compartmentName;
         }
 
         private void ParseDecayTimes(string[] fields, List<string> headers)

@@ -1,5 +1,3 @@
-using Com.Norritor.Cake.CakeApp.Processing;
-
 namespace Com.Norritor.Cake.CakeApp.Execution
 {
     /// <summary>

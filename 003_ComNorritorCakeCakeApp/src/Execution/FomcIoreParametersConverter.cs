@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Com.Norritor.Cake.CakeApp.Kinetics;
 using Com.Norritor.Cake.CakeApp.Model;
-using Com.Norritor.Cake.CakeApp.Processing;
-using Com.Norritor.Cake.CakeApp.Products;
-using Com.Norritor.Cake.CakeApp.Tree;
 
 namespace Com.Norritor.Cake.CakeApp.Execution
 {

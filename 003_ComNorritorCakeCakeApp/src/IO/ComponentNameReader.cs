@@ -8,6 +8,8 @@ namespace Com.Norritor.Cake.CakeApp.IO
     /// </summary>
     public class ComponentNameReader : IReader
     {
+        public const string ChunkName = "ComponentNames";
+
         private DataModel Model { get; }
 
         /// <summary>

@@ -9,6 +9,8 @@ namespace Com.Norritor.Cake.CakeApp.IO
     /// </summary>
     public class DataGroupReader : IReader
     {
+        public const string ChunkName = "DataGroups";
+
         public DataGroupReader(DataModel model)
         {
             Model = model;

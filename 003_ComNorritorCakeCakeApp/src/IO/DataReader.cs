@@ -11,6 +11,8 @@ namespace Com.Norritor.Cake.CakeApp.IO
     /// </summary>
     public class DataReader : IReader
     {
+        public const string ChunkName = "Data";
+
         private bool expectingColumns;
         private List<string> columns;
 

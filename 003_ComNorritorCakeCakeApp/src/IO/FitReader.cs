@@ -85,7 +85,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
             // 9 is present it replaces that flag with an explicit enum value.
             if (parts.Count > 8)
             {
-                currentSequence.Options.UseExtraSolver = bool.Parse(parts[7]) ? ExtraSolverOptions.OptimR : ExtraSolverOptions.None;
+                currentSequence.Options.UseExtraSolver = bool.Parse(parts[7]) ? ExtraSolverOptions.UseAlways : ExtraSolverOptions.DoNotUse;
             }
             if(parts.Count > 9)
             {

@@ -10,6 +10,8 @@ namespace Com.Norritor.Cake.CakeApp.IO
     /// </summary>
     public class HeaderIO : IWriter, IReader
     {
+        public const string ChunkName = "FileInfo";
+
         private readonly DataModel model;
         private string? fileVersion;
 
@@ -176,7 +178,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
 
                 case "USESOLNP":
                     // Only the two-state solver setting can be restored from the header.
-                    model.FitOptions.UseExtraSolver = bool.Parse(value) ? ExtraSolverOptions.UseAlways : ExtraSolverOptions.UseNever;
+                    model.FitOptions.UseExtraSolver = bool.Parse(value) ? ExtraSolverOptions.UseAlways : ExtraSolverOptions.DoNotUse;
                     break;
 
                 default:

@@ -130,7 +130,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
 
         /// Write dictionary name and contents to a file, whose lines take the form
         /// Name:key:value where value is formattable
-        public static void AddDictionary<T>(StringBuilder sb, string name, Dictionary<string, T> dict)
+        public static void AddDictionary<T>(this StringBuilder sb, string name, Dictionary<string, T> dict)
         {
             // The name is written once and every key:value pair goes on the same line, so ReadDict
             // can read the whole line's parts together.
@@ -146,7 +146,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
 
         /// Write Dictionary (String Key, Value List) name and contents to a file, whose lines take the form
         /// Name:key:List-of-value-objects where value is formattable
-        public static void AddDictionary<T>(StringBuilder sb, string name, Dictionary<string, List<T>> dict)
+        public static void AddDictionary<T>(this StringBuilder sb, string name, Dictionary<string, List<T>> dict)
         {
             // Unlike the single-value overload, the name is repeated for each entry, because the
             // list reader treats one line as one key followed by its values.
@@ -163,7 +163,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
 
         /// Write list
 
-        public static void AddList<T>(StringBuilder sb, string name, IList<T> list)
+        public static void AddList<T>(this StringBuilder sb, string name, IList<T> list)
         {
             sb.Append(name + ":");
             foreach (var t in list)
@@ -187,7 +187,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
         /// NA and empty strings return NaN.</remarks>
         public static double ReadNumber(string s)
         {
-            ArgumentNullException.ThrowIfNull(s);
+            _ = s ?? throw new ArgumentNullException(nameof(s));
             // Exact MaxValue and MinValue strings are checked before parsing, so these sentinel
             // limits come back exactly and not rounded to a nearby value.
             if (s == double.MaxValue.ToString(CultureInfo.InvariantCulture))
@@ -245,7 +245,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
         /// Empty strings return null, corresponding with writing nulls.</remarks>
         public static double? ReadNullableNumberInvariant(string s)
         {
-            ArgumentNullException.ThrowIfNull(s);
+            _ = s ?? throw new ArgumentNullException(nameof(s));
             // Same exact-match handling of the MaxValue and MinValue sentinels as in ReadNumber.
             if (s == double.MaxValue.ToString(CultureInfo.InvariantCulture))
             {

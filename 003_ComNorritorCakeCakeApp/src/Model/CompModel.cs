@@ -17,7 +17,7 @@ public class CompModel
 	/// </summary>
 	public CompModel(CompModel source)
 	{
-		ArgumentNullException.ThrowIfNull(source);
+		_ = source ?? throw new ArgumentNullException(nameof(source));
 		this.Type = source.Type;
 		this.Parameters = [];
 		foreach (string key in source.Parameters.Keys)

@@ -404,7 +404,7 @@ public class Compartment : IComparable<Compartment>, INotifyPropertyChanged, IDr
 
 	public void AddMetabolite(Compartment metabolite)
 	{
-		ArgumentNullException.ThrowIfNull(metabolite);
+		_ = metabolite ?? throw new ArgumentNullException(nameof(metabolite));
 		if (this.Metabolites.Contains(metabolite))
 		{
 			throw new InvalidOperationException("Cannot add a metabolite that already exists.");
@@ -423,7 +423,7 @@ public class Compartment : IComparable<Compartment>, INotifyPropertyChanged, IDr
 
 	public void RemoveMetabolite(Compartment metabolite)
 	{
-		ArgumentNullException.ThrowIfNull(metabolite);
+		_ = metabolite ?? throw new ArgumentNullException(nameof(metabolite));
 		if (!this.Metabolites.Contains(metabolite))
 		{
 			throw new InvalidOperationException("Cannot remove a metabolite that doesn't exist.");
@@ -519,7 +519,7 @@ public class Compartment : IComparable<Compartment>, INotifyPropertyChanged, IDr
 	/// <param name="dict">Dictionary to put initial values in.</param>
 	public void SaveParameterStateTo(Dictionary<string, ModelParam> dict)
 	{
-		ArgumentNullException.ThrowIfNull(dict);
+		_ = dict ?? throw new ArgumentNullException(nameof(dict));
 
 		AddToInitials(dict, [], this);
 	}

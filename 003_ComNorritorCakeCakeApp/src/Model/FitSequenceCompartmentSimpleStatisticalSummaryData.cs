@@ -78,19 +78,19 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
             switch (modelType)
             {
-                case ModelType.SFO:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.SFO:
                     string sfoK = FormatNumberAsString(GetParameterValue(parameterName: "k_" + compartment, fittedParameterName: "k_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     modelSpecificValues = $"k: {sfoK}";
                     break;
 
-                case ModelType.DFOP:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.DFOP:
                     string dfopK1 = FormatNumberAsString(GetParameterValue(parameterName: "k1_" + compartment, fittedParameterName: "k1_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     string dfopK2 = FormatNumberAsString(GetParameterValue(parameterName: "k2_" + compartment, fittedParameterName: "k2_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     string dfopG = FormatNumberAsString(GetParameterValue(parameterName: "g_" + compartment, fittedParameterName: "g_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     modelSpecificValues = $"k1: {dfopK1}{Environment.NewLine}k2: {dfopK2}{Environment.NewLine}g: {dfopG}";
                     break;
 
-                case ModelType.HS:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.HS:
                     // The summary reads the bare parameter name, while the suffixed name is used
                     // as the fitted-parameter key passed to GetParameterValue.
                     string hsK1 = FormatNumberAsString(GetParameterValue(parameterName: "k1", fittedParameterName: "k1_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
@@ -99,19 +99,19 @@ namespace Com.Norritor.Cake.CakeApp.Model
                     modelSpecificValues = $"k1: {hsK1}{Environment.NewLine}k2: {hsK2}{Environment.NewLine}tb: {hsTb}";
                     break;
 
-                case ModelType.FOMC:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.FOMC:
                     string fomcAlpha = FormatNumberAsString(GetParameterValue(parameterName: "alpha", fittedParameterName: "alpha_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     string fomcBeta = FormatNumberAsString(GetParameterValue(parameterName: "beta", fittedParameterName: "beta_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     modelSpecificValues = $"α: {fomcAlpha}{Environment.NewLine}β: {fomcBeta}";
                     break;
 
-                case ModelType.IORE:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.IORE:
                     string ioreK = FormatNumberAsString(GetParameterValue(parameterName: "k_" + compartment, fittedParameterName: "k_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     string ioreN = FormatNumberAsString(GetParameterValue(parameterName: "N", fittedParameterName: "N_" + compartment, fitResults: fitResults), MissingValueType.NotDetermined);
                     modelSpecificValues = $"k: {ioreK}{Environment.NewLine}N: {ioreN}";
                     break;
 
-                case ModelType.WS_SFO_Reg:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Reg:
                     Dictionary<string, string> sfoRegKFitted = new Dictionary<string, string>();
                     Dictionary<string, string> sfoRegAlphaFitted = new Dictionary<string, string>();
 
@@ -155,7 +155,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
                     break;
 
-                case ModelType.WS_SFO_Mod:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Mod:
                     Dictionary<string, string> sfoModKFitted = new Dictionary<string, string>();
                     Dictionary<string, string> sfoModAlphaFitted = new Dictionary<string, string>();
 
@@ -212,12 +212,12 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
             switch (modelType)
             {
-                case ModelType.SFO:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.SFO:
                     // The null-coalescing operator turns a null result into an empty cell.
                     modelTypeValues = GetValueFromDictionary(dict, "k_" + compartment, ParameterWasFixed(fitResults, "k_" + compartment) ? MissingValueType.Fixed : MissingValueType.NotDetermined) ?? "";
                     break;
 
-                case ModelType.DFOP:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.DFOP:
                     string dfopK1 = GetValueFromDictionary(dict, "k1_" + compartment, ParameterWasFixed(fitResults, "k1_" + compartment) ? MissingValueType.Fixed : MissingValueType.NotDetermined);
                     string dfopK2 = GetValueFromDictionary(dict, "k2_" + compartment, ParameterWasFixed(fitResults, "k2_" + compartment) ? MissingValueType.Fixed : MissingValueType.NotDetermined);
                     // With onlyKParametersRequired set (the p-value column), a missing g is
@@ -228,7 +228,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
                     modelTypeValues = $"{dfopK1}{Environment.NewLine}{dfopK2}{Environment.NewLine}{dfopG}";
                     break;
 
-                case ModelType.HS:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.HS:
                     // The hockey-stick parameters are looked up under their bare names, but the
                     // fixed flag is checked under both the bare and the compartment-suffixed name,
                     // since either form may appear among the fixed parameters.
@@ -238,7 +238,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
                     modelTypeValues = $"{hsK1}{Environment.NewLine}{hsK2}{Environment.NewLine}{hsTb}";
                     break;
 
-                case ModelType.FOMC:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.FOMC:
                     // Alpha and beta are read under their bare names, while the fixed check uses
                     // only the suffixed names, unlike the HS and IORE branches.
                     string fomcAlpha = GetValueFromDictionary(dict, "alpha", ParameterWasFixed(fitResults, "alpha_" + compartment) ? MissingValueType.Fixed : (onlyKParametersRequired ? MissingValueType.MsSpecified : MissingValueType.NotDetermined));
@@ -246,13 +246,13 @@ namespace Com.Norritor.Cake.CakeApp.Model
                     modelTypeValues = fomcAlpha + Environment.NewLine + fomcBeta;
                     break;
 
-                case ModelType.IORE:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.IORE:
                     string ioreK = GetValueFromDictionary(dict, "k_" + compartment, ParameterWasFixed(fitResults, "k_" + compartment) ? MissingValueType.Fixed : MissingValueType.NotDetermined);
                     string ioreN = GetValueFromDictionary(dict, "N", ParameterWasFixed(fitResults, "N") || ParameterWasFixed(fitResults, "N_" + compartment) ? MissingValueType.Fixed : (onlyKParametersRequired ? MissingValueType.MsSpecified : MissingValueType.NotDetermined));
                     modelTypeValues = ioreK + Environment.NewLine + ioreN;
                     break;
 
-                case ModelType.WS_SFO_Reg:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Reg:
                     List<string> sfoRegK = new List<string>();
                     List<string> sfoRegAlpha = new List<string>();
 
@@ -290,7 +290,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
                     break;
 
-                case ModelType.WS_SFO_Mod:
+                case Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Mod:
                     List<string> sfoModK = new List<string>();
                     List<string> sfoModAlpha = new List<string>();
 

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Com.Norritor.Cake.CakeApp.Execution;
 using Com.Norritor.Cake.CakeApp.Model.Reports;
 using Com.Norritor.Cake.CakeApp.Utilities;
-using MissingValueType = Com.Norritor.Cake.CakeApp.Model.Reports.MissingValueType;
 
 namespace Com.Norritor.Cake.CakeApp.Model
 {
@@ -52,7 +51,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
             // Only the Parent compartment may use every model type; any other compartment is
             // limited to SFO, DFOP and the two water-sediment SFO variants, so HS, FOMC and IORE
             // on a metabolite throw here.
-            if (compartment != "Parent" && ![Com.Norritor.Cake.CakeApp.Model.ModelType.SFO, Com.Norritor.Cake.CakeApp.Model.ModelType.DFOP, Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Mod, Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Reg].Contains(compartmentModelType))
+            if (compartment != "Parent" && !new[] { Com.Norritor.Cake.CakeApp.Model.ModelType.SFO, Com.Norritor.Cake.CakeApp.Model.ModelType.DFOP, Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Mod, Com.Norritor.Cake.CakeApp.Model.ModelType.WS_SFO_Reg }.Contains(compartmentModelType))
             {
                 throw new ArgumentException($"The given model type {compartmentModelType} is not compatible with the given compartment {compartment}");
             }
@@ -89,7 +88,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
             // Parent_Total takes the whole-fit chi-squared; every other compartment takes its own,
             // which requires the compartment key in DataResults.
-            Chi2 chi2 = compartment == Compartment.Parent_Total.ToString() ? fitResults.Chi2 : fitResults.DataResults[compartment].Chi2;
+            Chi2 chi2 = compartment == CompartmentNames.Parent_Total.ToString() ? fitResults.Chi2 : fitResults.DataResults[compartment].Chi2;
             ChiSq = FormatNumberAsString(chi2.Error, chi2.MissingValueType);
 
             // Water-sediment models put two figures in each column, for example "DegT50: 12.3
@@ -224,13 +223,13 @@ namespace Com.Norritor.Cake.CakeApp.Model
         /// A fitted mean takes priority. A value from Initials is used only if that parameter was
         /// fixed; otherwise the result is NaN, which later shows as not determined.
         /// </summary>
-        protected static double GetParameterValue(string fittedMeansParameterName, string initialsParameterName, FitResults fitResults)
+        protected static double GetParameterValue(string parameterName, string fittedParameterName, FitResults fitResults)
         {
-            if (fitResults.FittedMeans.TryGetValue(fittedMeansParameterName, out double value))
+            if (fitResults.FittedMeans.TryGetValue(parameterName, out double value))
             {
                 return value;
             }
-            else if (fitResults.Initials.TryGetValue(initialsParameterName, out ModelParam parameter) && ParameterWasFixed(fitResults, initialsParameterName))
+            else if (fitResults.Initials.TryGetValue(fittedParameterName, out ModelParam parameter) && ParameterWasFixed(fitResults, fittedParameterName))
             {
                 return parameter.InitialValue;
             }
@@ -348,7 +347,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
                     {
                         string alphaWToS = "alpha_Parent_W_to_Parent_S", alphaSToW = "alpha_Parent_S_to_Parent_W";
 
-                        if (compartment != Compartment.Parent_Total.ToString())
+                        if (compartment != CompartmentNames.Parent_Total.ToString())
                         {
                             string kName = $@"k_{compartment}";
                             ratesBuilder.Append($"{kName}: {FormatNumberAsString(GetParameterValue(kName, kName, fitResults), MissingValueType.NotDetermined)}, ");
@@ -387,7 +386,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
                         string alphaSName = "alpha_Parent_S";
                         double alphaSToAlphaW = GetParameterValue(alphaSName, alphaSName, fitResults);
 
-                        if (compartment != Compartment.Parent_Total.ToString())
+                        if (compartment != CompartmentNames.Parent_Total.ToString())
                         {
                             string kName = $@"k_{compartment}";
                             ratesBuilder.Append($"{kName}: {FormatNumberAsString(GetParameterValue(kName, kName, fitResults), MissingValueType.NotDetermined)}, ");

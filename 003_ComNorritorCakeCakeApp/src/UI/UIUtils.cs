@@ -9,7 +9,7 @@ namespace Com.Norritor.Cake.CakeApp.UI
     {
     public const string SettingsSubPath = "/Norritor/CAKE";
 
-    public static Color Greyify(Color c, bool addGrey)
+    public static Color Greyify(this Color c, bool addGrey)
     {
       if (!addGrey)
       {

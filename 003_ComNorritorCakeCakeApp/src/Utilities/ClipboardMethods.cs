@@ -18,10 +18,10 @@ public static class ClipboardMethods
     bool bResult = false;
     var hemfClipboard = mf.GetHenhmetafile();
 
-    if (!hemfClipboard.Equals(nint.Zero))
+    if (!hemfClipboard.Equals(IntPtr.Zero))
     {
-      var hemfClipboardNew = NativeMethods.CopyEnhMetaFile(hemfClipboard, nint.Zero);
-      if (!hemfClipboardNew.Equals(nint.Zero) && NativeMethods.OpenClipboard(hWnd) && NativeMethods.EmptyClipboard())
+      var hemfClipboardNew = NativeMethods.CopyEnhMetaFile(hemfClipboard, IntPtr.Zero);
+      if (!hemfClipboardNew.Equals(IntPtr.Zero) && NativeMethods.OpenClipboard(hWnd) && NativeMethods.EmptyClipboard())
       {
         // Clipboard format 14 is CF_ENHMETAFILE.
         bResult = NativeMethods.SetClipboardData(14U, hemfClipboardNew).Equals(hemfClipboardNew);

@@ -16,7 +16,7 @@ public class CsvImportMessage(Severity severity, string description)
 
 public static class CsvImportValidator
 {
-  public static CsvImportMessage Valid => new(Severity.Valid, "Validation successful.");
+  public static CsvImportMessage Valid => new(Severity.None, "Validation successful.");
 
   private static CsvImportMessage EmptyFileError => new(Severity.Error, "File is empty or consists of only whitespaces.");
 

@@ -57,7 +57,7 @@ public static class EnumerableExtensions
   /// <param name="secondIndex">The index of the second item to swap.</param>
   public static void Swap<T>(this IList<T> list, int firstIndex, int secondIndex)
   {
-    System.ArgumentNullException.ThrowIfNull(list);
+    _ = list ?? throw new System.ArgumentNullException(nameof(list));
     (list[secondIndex], list[firstIndex]) = (list[firstIndex], list[secondIndex]);
   }
 
@@ -71,7 +71,7 @@ public static class EnumerableExtensions
   /// <param name="secondKey">The key of the second key-value pair.</param>
   public static void Swap<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey firstKey, TKey secondKey)
   {
-    System.ArgumentNullException.ThrowIfNull(dictionary);
+    _ = dictionary ?? throw new System.ArgumentNullException(nameof(dictionary));
     (dictionary[secondKey], dictionary[firstKey]) = (dictionary[firstKey], dictionary[secondKey]);
   }
 
@@ -85,7 +85,7 @@ public static class EnumerableExtensions
   /// <param name="secondKey">The key of the second key-value pair.</param>
   public static void TrySwap<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey firstKey, TKey secondKey)
   {
-    System.ArgumentNullException.ThrowIfNull(dictionary);
+    _ = dictionary ?? throw new System.ArgumentNullException(nameof(dictionary));
     // Does nothing unless both keys exist, while Swap would throw on a missing key.
     if (!dictionary.ContainsKey(firstKey) || !dictionary.ContainsKey(secondKey))
     {
@@ -111,8 +111,8 @@ public static class EnumerableExtensions
     TKey key,
     Func<TValue, TValue> transformation)
   {
-    System.ArgumentNullException.ThrowIfNull(dictionary);
-    System.ArgumentNullException.ThrowIfNull(transformation);
+    _ = dictionary ?? throw new System.ArgumentNullException(nameof(dictionary));
+    _ = transformation ?? throw new System.ArgumentNullException(nameof(transformation));
     // A missing key is left absent, and the transformation is not called.
     if (!dictionary.TryGetValue(key, out TValue? value))
     {

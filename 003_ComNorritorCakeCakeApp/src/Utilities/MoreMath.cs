@@ -19,7 +19,7 @@ namespace Com.Norritor.Cake.CakeApp.Utilities
 
         public static double RoundToSignificantFigures(this double x, int significantFigures)
         {
-            ArgumentOutOfRangeException.ThrowIfLessThan(significantFigures, 1);
+            if (significantFigures < 1) throw new ArgumentOutOfRangeException(nameof(significantFigures));
 
             if (Double.IsNaN(x)) return x;
             if (Math.Abs(x) < double.Epsilon) return 0.0;
@@ -33,7 +33,7 @@ namespace Com.Norritor.Cake.CakeApp.Utilities
 
         public static double GetEpsilonAtSignificantFigures(this double x, int significantFigures)
         {
-            ArgumentOutOfRangeException.ThrowIfLessThan(significantFigures, 1);
+            if (significantFigures < 1) throw new ArgumentOutOfRangeException(nameof(significantFigures));
 
             if (Double.IsNaN(x)) throw new ArgumentOutOfRangeException(nameof(x));
             if (Math.Abs(x) < double.Epsilon) return double.Epsilon;

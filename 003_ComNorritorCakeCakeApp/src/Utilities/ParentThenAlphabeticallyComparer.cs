@@ -11,8 +11,8 @@ public class ParentThenAlphabeticallyComparer : IComparer<string>
 {
 	public int Compare(string? x, string? y)
 	{
-		ArgumentNullException.ThrowIfNull(x);
-		ArgumentNullException.ThrowIfNull(y);
+		_ = x ?? throw new ArgumentNullException(nameof(x));
+		_ = y ?? throw new ArgumentNullException(nameof(y));
 
 		if (x.Equals(y, StringComparison.InvariantCulture))
 		{

@@ -2,7 +2,6 @@ using System;
 
 namespace Com.Norritor.Cake.CakeApp.Model.Reports
 {
-	using Com.Norritor.Cake.CakeApp.Model.Reports.RicheditAdapters;
 	public class DateTimeProvider : IDateTimeProvider
 	{
 		/// <summary>

@@ -1,3 +1,4 @@
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using System.Diagnostics;
@@ -172,7 +173,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 {
                     for (int i = 0; i < FitsPerPage; i++)
                     {
-                        TableCell cell = OpenXmlDocumentBuildingHelper.BuildTextTableCell(rowHeader, isBold: true, NarrowCellWidth);
+                        TableCell cell = OpenXmlDocumentBuildingHelper.BuildTextTableCell(rowHeader, bold: true, NarrowCellWidth);
                         OpenXmlDocumentBuildingHelper.MergeCellVertically(cell, i == 0);
                         table.AppendChild(new TableRow(
                             cell));
@@ -181,7 +182,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 else
                 {
                     table.AppendChild(new TableRow(
-                        OpenXmlDocumentBuildingHelper.BuildTextTableCell(rowHeader, isBold: true, NarrowCellWidth)));
+                        OpenXmlDocumentBuildingHelper.BuildTextTableCell(rowHeader, bold: true, NarrowCellWidth)));
                 }
             }
             return table;

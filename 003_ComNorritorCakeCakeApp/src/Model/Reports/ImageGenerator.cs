@@ -24,7 +24,9 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
             // We reduce the size by 5% because in RTF wrapped in PCL, the right-side of
             // the image may be cut off by 1-2 pixels if we do not implement this fix.
             stream.Position = 0;
-            Metafile metafile = new Metafile(stream);
+            // Image.FromStream reads both the metafile and the PNG that TopologyImageGenerator
+            // returns where libgdiplus cannot record a metafile.
+            Image metafile = Image.FromStream(stream);
             // Divides by 1000 and scales by 0.95 and 1440; for example a width of 6000 gives 6 *
             // 0.95 * 1440 = 8208 twips.
             int width = (int)(metafile.Width / 1000f * 0.95 * TwipsPerInch);
@@ -48,7 +50,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
             StringBuilder result = new StringBuilder();
             // picw and pich are written as fixed values regardless of the image; only picwgoal and
             // pichgoal follow the width and height passed in.
-            result.Append(@"{\pict\emfblip\picw" + 15240 + @"\pich" + 10160 +
+            result.Append(@"{\pict" + (IsPng(metafileBytes) ? @"\pngblip" : @"\emfblip") + @"\picw" + 15240 + @"\pich" + 10160 +
                           @"\picwgoal" + width + @"\pichgoal" + height + " ");
 
             for (int i = 0; i < metafileBytes.Length; i++)
@@ -63,5 +65,8 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
 
             return result.ToString() + "}";
         }
+
+        private static bool IsPng(byte[] imageBytes) =>
+            imageBytes.Length > 3 && imageBytes[0] == 0x89 && imageBytes[1] == (byte)'P' && imageBytes[2] == (byte)'N' && imageBytes[3] == (byte)'G';
     }
 }

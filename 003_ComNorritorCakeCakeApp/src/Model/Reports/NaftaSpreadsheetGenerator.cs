@@ -15,7 +15,7 @@ internal class NaftaSpreadsheetGenerator : INaftaSpreadsheetGenerator {
     }
 
     public ExcelPackage GenerateNaftaSpreadsheet(CompletedFitSequence naftaFitSequence) {
-        ArgumentNullException.ThrowIfNull(naftaFitSequence, nameof(naftaFitSequence));
+        if (naftaFitSequence is null) { throw new ArgumentNullException(nameof(naftaFitSequence)); }
 
         // A NAFTA sequence must consist of exactly three EPA steps. Each step becomes one fit in
         // the report.
@@ -29,7 +29,7 @@ internal class NaftaSpreadsheetGenerator : INaftaSpreadsheetGenerator {
     }
 
     public ExcelPackage GenerateCustomNaftaSpreadsheet(CompletedFitSequence firstFitSequence, CompletedFitSequence secondFitSequence = null, CompletedFitSequence thirdFitSequence = null) {
-        ArgumentNullException.ThrowIfNull(firstFitSequence, nameof(firstFitSequence));
+        if (firstFitSequence is null) { throw new ArgumentNullException(nameof(firstFitSequence)); }
 
         // Each custom sequence must hold exactly one step, because FitResultsForSpreadsheet takes
         // it with Single(). The second and third sequences are optional.
@@ -78,7 +78,7 @@ internal class NaftaSpreadsheetGenerator : INaftaSpreadsheetGenerator {
     /// model.
     /// </summary>
     private static void ValidateFitResultsForSpreadsheet(FitResults firstFitResults, FitResults secondFitResults, FitResults thirdFitResults) {
-        ArgumentNullException.ThrowIfNull(firstFitResults, nameof(firstFitResults));
+        if (firstFitResults is null) { throw new ArgumentNullException(nameof(firstFitResults)); }
 
         if (firstFitResults.DataResults.Count != 1 ||
             (secondFitResults is not null && secondFitResults.DataResults.Count != 1) ||
@@ -390,7 +390,7 @@ internal class NaftaSpreadsheetGenerator : INaftaSpreadsheetGenerator {
         ImposeCanonicalOrdering(resultsForSpreadsheet);
 
         // Open template.
-        var excelPackage = new ExcelPackage(template, editable: true);
+        var excelPackage = new ExcelPackage(template, useStream: true);
 
         WriteSummarySheet(excelPackage, displayName, resultsForSpreadsheet);
         WriteResidualChartsSheet(excelPackage, resultsForSpreadsheet);

@@ -29,7 +29,7 @@ public static class SimpleStatisticalSummaryGenerator
             .OrderBy(x => x, new ParentThenAlphabeticallyComparer());
 
         // The function for creating the footer requires the mainPart to have a Document assigned, so it must be done after the document is initialised.
-        OpenXmlDocumentBuildingHelper.CreateFooter(mainPart, securityClassifier);
+        OpenXmlDocumentBuildingHelper.CreateFooter(mainPart, securityClassifier, "securityClassifierFooter");
 
         int numberOfTablesAlready = 0;
 

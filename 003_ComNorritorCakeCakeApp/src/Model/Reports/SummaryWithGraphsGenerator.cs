@@ -211,7 +211,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 {
                     table.AppendChild(
                         new TableRow(
-                            OpenXmlDocumentBuildingHelper.BuildTextTableCell(string.Empty, false, NarrowCellWidth, merge: true, columnSpan: i == header.Item2 - 1 ? null : MergedCellValues.Continue)
+                            OpenXmlDocumentBuildingHelper.BuildTextTableCell(string.Empty, false, NarrowCellWidth, isVerticallyMerged: true, verticalMergeType: i == header.Item2 - 1 ? null : MergedCellValues.Continue)
                         )
                     );
                 }

@@ -30,9 +30,9 @@ namespace Com.Norritor.Cake.CakeApp.Model.TopologyImage
 		public virtual void DrawCompartment(IDrawableCompartment compartment, bool isActive) {
 			SysDrawing.Point location = TopologyImageGenerator.CompartmentLocations[compartment.Name];
 			internalGraphics.DrawFilledCircle(
-				center: location,
+				location: location,
 				diameter: TopologyImageGenerator.CompartmentDiameter,
-				fill: isActive ? SysDrawing.Color.FromArgb(0x82, 0xC8, 0xDC) : SysDrawing.Color.LightGray
+				fillColor: isActive ? SysDrawing.Color.FromArgb(0x82, 0xC8, 0xDC) : SysDrawing.Color.LightGray
 			);
 		}
 		public void DrawCompartmentArrows(IDrawableCompartment compartment) {
@@ -52,7 +52,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.TopologyImage
 				// the range 0 to 7.
 				int toAnchor = MoreMath.Modulo(fromAnchor - 4, 8);
 				SysDrawing.Point toPoint = TopologyImageGenerator.GetAnchorPoint(metabolite, toAnchor);
-				internalGraphics.DrawArrow(from: fromPoint, to: toPoint, arrowWidth: 17f);
+				internalGraphics.DrawArrow(source: fromPoint, destination: toPoint, width: 17f);
 			}
 		}
 		public void DrawSink(IDrawableCompartment compartment) {
@@ -91,8 +91,8 @@ namespace Com.Norritor.Cake.CakeApp.Model.TopologyImage
 			}
 			// The arrow is drawn before the sink, so the filled sink circle paints over the end of
 			// the shaft.
-			internalGraphics.DrawArrow(from: fromPoint, to: toPoint, arrowWidth: 17f);
-			internalGraphics.DrawFilledCircle(center: sinkCenter, diameter: TopologyImageGenerator.SinkDiameter, fill: SysDrawing.Color.FromArgb(0, 160, 190));
+			internalGraphics.DrawArrow(source: fromPoint, destination: toPoint, width: 17f);
+			internalGraphics.DrawFilledCircle(location: sinkCenter, diameter: TopologyImageGenerator.SinkDiameter, fillColor: SysDrawing.Color.FromArgb(0, 160, 190));
 		}
 		public void LabelCompartment(IDrawableCompartment compartment) {
 			SysDrawing.Point location = TopologyImageGenerator.CompartmentLocations[compartment.Name];

@@ -249,11 +249,28 @@ namespace Com.Norritor.Cake.CakeApp.Model.TopologyImage
 			compartments = compartments.AddMissingCompartmentsAsDisabled(limitedDisplay);
 			MemoryStream imageStream = new MemoryStream();
 			using SysDrawing.Bitmap bitmap = new SysDrawing.Bitmap(TopologyImageGenerator.ImageWidth, imageHeight);
-			using SysDrawing.Graphics bitmapGraphics = SysDrawing.Graphics.FromImage(bitmap);
-			// The bitmap only supplies a reference device context for the EMF+ metafile. The
-			// diagram itself is written into imageStream.
-			using var metafile = new SysDrawImaging.Metafile(imageStream, bitmapGraphics.GetHdc(), new SysDrawing.Rectangle(0, 0, TopologyImageGenerator.ImageWidth, imageHeight), SysDrawImaging.MetafileFrameUnit.Pixel, SysDrawImaging.EmfType.EmfPlusDual);
-			using ITopologyGraphics topologyGraphics = topologyGraphicsProvider.FromImage(metafile);
+			using (SysDrawing.Graphics bitmapGraphics = SysDrawing.Graphics.FromImage(bitmap)) {
+				// The bitmap only supplies a reference device context for the EMF+ metafile. The
+				// diagram itself is written into imageStream.
+				using (var metafile = new SysDrawImaging.Metafile(imageStream, bitmapGraphics.GetHdc(), new SysDrawing.Rectangle(0, 0, TopologyImageGenerator.ImageWidth, imageHeight), SysDrawImaging.MetafileFrameUnit.Pixel, SysDrawImaging.EmfType.EmfPlusDual)) {
+					DrawCompartments(compartments, topologyGraphicsProvider, metafile);
+					// The HDC must be released before the metafile is disposed.
+					bitmapGraphics.ReleaseHdc();
+				}
+			}
+			// libgdiplus (Mono) records nothing into a metafile stream. There the diagram is drawn
+			// on the bitmap instead and returned as a PNG.
+			if (imageStream.Length == 0) {
+				DrawCompartments(compartments, topologyGraphicsProvider, bitmap);
+				bitmap.Save(imageStream, SysDrawImaging.ImageFormat.Png);
+			}
+			// The stream is returned with its position at the end, so readers must rewind it
+			// first.
+			return imageStream;
+		}
+
+		private static void DrawCompartments(IEnumerable<IDrawableCompartment> compartments, ITopologyGraphicsProvider topologyGraphicsProvider, SysDrawing.Image image) {
+			using ITopologyGraphics topologyGraphics = topologyGraphicsProvider.FromImage(image);
 			// Single throws unless exactly one compartment is named "Parent".
 			IEnumerable<IDrawableCompartment> parentTree = compartments.Single(x => x.Name == ParentString).DrawableFlattenedTree;
 			foreach (IDrawableCompartment comp in compartments) {
@@ -267,12 +284,6 @@ namespace Com.Norritor.Cake.CakeApp.Model.TopologyImage
 					topologyGraphics.DrawSink(comp);
 				}
 			}
-			// The HDC must be released before the metafile is disposed. The using declarations
-			// dispose in reverse order at method exit, after this call.
-			bitmapGraphics.ReleaseHdc();
-			// The stream is returned with its position at the end, so readers must rewind it
-			// first.
-			return imageStream;
 		}
 
 		/// <summary>

@@ -35,6 +35,12 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
         private GraphicsPath path;
 
         /// <summary>
+        /// Mono's WinForms has no Control.DeviceDpi and raises no DPI changes, so every shape uses
+        /// the 96-DPI base scale.
+        /// </summary>
+        private const int DeviceDpi = 96;
+
+        /// <summary>
         /// The sink location is written to the field directly, so the setter's change check and
         /// extra region rebuild are skipped. AdjustRegion runs last, once the compartment is known.
         /// </summary>
@@ -63,13 +69,6 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
             // or ArrowClick fires, based on the zone.
             SetStyle(ControlStyles.StandardClick, false);
             SetStyle(ControlStyles.Selectable | ControlStyles.FixedHeight | ControlStyles.FixedWidth, true);
-            // Every shape uses DeviceDpi / 96, so the region must be rebuilt after a DPI change or
-            // hit-testing and clipping keep the old scale.
-            DpiChangedAfterParent += delegate
-            {
-                AdjustRegion();
-                Invalidate();
-            };
         }
 
         /// <summary>

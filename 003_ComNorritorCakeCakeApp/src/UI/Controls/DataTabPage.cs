@@ -307,7 +307,7 @@ class DataTabPage: TabPage
                         {
                             try
                             {
-                                cell.Value = IoUtils.ReadNumberLocalOrInvariant(cells[targetRow][targetCol]);
+                                cell.Value = IoUtils.ReadNumberLocalOrInvariant(cells[targetRow][targetCol], true);
                             }
                             catch (FormatException)
                             {
@@ -331,7 +331,7 @@ class DataTabPage: TabPage
                             {
                                 try
                                 {
-                                    cell.Value = IoUtils.ReadNumberLocalOrInvariant(cells[targetRow][timeCol]);
+                                    cell.Value = IoUtils.ReadNumberLocalOrInvariant(cells[targetRow][timeCol], true);
                                 }
                                 catch (FormatException)
                                 {
@@ -390,7 +390,7 @@ class DataTabPage: TabPage
                             {
                                 try
                                 {
-                                    cell.Value = IoUtils.ReadNumberLocalOrInvariant(cells[targetRow][targetCol2]);
+                                    cell.Value = IoUtils.ReadNumberLocalOrInvariant(cells[targetRow][targetCol2], true);
                                 }
                                 catch (FormatException)
                                 {
@@ -543,7 +543,7 @@ class DataTabPage: TabPage
                             try
                             {
                               
-                                tc.Value = IoUtils.ReadNumberLocalOrInvariant(cells[ri][sCellIndex]);
+                                tc.Value = IoUtils.ReadNumberLocalOrInvariant(cells[ri][sCellIndex], true);
                               
                             }
                             catch (FormatException)
@@ -710,9 +710,11 @@ class DataTabPage: TabPage
             // not try to keep a current cell on a row being deleted.
             grid.CurrentCell = null;
             
+            // Rows are removed from the bound list, whose indexes match the grid's rows; Mono's grid
+            // removes only its own row when a bound row is removed through Rows.
             foreach (int rowsToRemove2 in rowsToRemove.Where(ri => !grid.Rows[ri].IsNewRow))
             {
-                grid.Rows.RemoveAt(rowsToRemove2);
+                Bindings.Data.RemoveAt(rowsToRemove2);
             }
         }
         

@@ -1,4 +1,3 @@
-using Com.Norritor.Cake.Model;
 using System.Drawing;
 
 namespace Com.Norritor.Cake.CakeApp.UI.Controls

@@ -1,7 +1,6 @@
 using Com.Norritor.Cake.CakeApp.DataBinding;
 using Com.Norritor.Cake.CakeApp.Model;
 using Com.Norritor.Cake.CakeApp.Model.Reports;
-using Com.Norritor.Cake.Model.KineticModel;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;

@@ -31,6 +31,11 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
         private bool needsLinkRefresh;
 
         /// <summary>
+        /// Mono's WinForms has no Control.DeviceDpi, so the arrow uses the 96-DPI base scale.
+        /// </summary>
+        private const int DeviceDpi = 96;
+
+        /// <summary>
         /// Determines whether the link is currently active. If the link for less important in a bidirectional situation (one 
         /// direction, or a direction where the source compartment is active) is currently inactive, then it is just switched for
         /// the more important case (makes the other side a source). Tied to the active field.

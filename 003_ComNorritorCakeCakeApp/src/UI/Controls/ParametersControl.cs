@@ -193,7 +193,7 @@ public class ParametersControl : UserControl
         paramModelChoice.Items.Clear();
 
         KineticsGuidelines activeApplicationMode = CAKEConfigurationManager.ApplicationConfiguration.ApplicationMode;
-        foreach (ModelType modelType in Enum.GetValues<ModelType>())
+        foreach (ModelType modelType in Enum.GetValues(typeof(ModelType)))
         {
             if (!ModelTypeHelper.IsDefaultStudyModel(modelType))
             {

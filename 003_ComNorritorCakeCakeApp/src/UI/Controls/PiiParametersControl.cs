@@ -185,9 +185,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
                 StringFormatter.Num(sp.Kd, ci, PlaceholderRoundedDigits, MissingValueType.NotDetermined));
             labelBetaValue.Text = ReplaceRtfUnicodeInfinity(
                 StringFormatter.Num(sp.Beta, ci, PlaceholderRoundedDigits, MissingValueType.NotDetermined));
-            // The placeholder shows the derived pore-water volume, to a fixed 4 decimals, whenever
-            // the box is empty. For example, 12.5 shows as "12.5000".
-            textBoxPoreWaterVol.PlaceholderText = sp.EffectiveWaterPoreVolume.ToString($"F{PlaceholderRoundedDigits}", ci);
+            // The derived pore-water volume is not shown in the empty box: Mono's TextBox has no
+            // PlaceholderText.
         }
 
         private static string ReplaceRtfUnicodeInfinity(string s) {
@@ -208,7 +207,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             var guidelines = CAKEConfigurationManager.ApplicationConfiguration.ApplicationMode;
             // Only water-sediment models are listed. EPA mode further limits the list to EPA
             // models, and FOCUS or ICAMA mode limits it to FOCUS models.
-            foreach (ModelType mt in Enum.GetValues<ModelType>()) {
+            foreach (ModelType mt in Enum.GetValues(typeof(ModelType))) {
                 if (!mt.IsWaterSedimentStudyModel()) continue;
                 if (guidelines == KineticsGuidelines.Epa && !mt.IsEpaModel()) continue;
                 if ((guidelines == KineticsGuidelines.Focus || guidelines == KineticsGuidelines.Icama) && !mt.IsFocusModel()) continue;

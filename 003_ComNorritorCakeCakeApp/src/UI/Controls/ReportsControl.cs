@@ -13,6 +13,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
+using ContentAlignment = System.Drawing.ContentAlignment;
 using System.Xml.Linq;
 using Com.Norritor.Cake.CakeApp.Execution;
 using Com.Norritor.Cake.CakeApp.Model;
@@ -37,6 +38,12 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
         private static readonly Stream DownArrowImageStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Com.Norritor.Cake.CakeApp.Images.arrow_down.png");
 
         private const string WholeSequenceText = "Whole Sequence";
+
+        /// <summary>
+        /// Mono's WinForms has no Control.DeviceDpi and raises no DPI changes, so sizes use the
+        /// 96-DPI base scale.
+        /// </summary>
+        private const int DeviceDpi = 96;
 
         #region Properties
         /// <summary>
@@ -149,10 +156,6 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
             unableToDetermineDataGroupForCopyingParametersForm = new UnableToDetermineDataGroupForCopyingParametersForm();
 
             topologyChangeWillDeleteDataForm = new TopologyChangeWillDeleteDataForm();
-
-            // Rebuilding the fit panels on a DPI change resizes the buttons, because their sizes
-            // are fixed at creation time.
-            DpiChangedAfterParent += (_, _) => OnDpiChangedAfterParent();
         }
 
         private static CultureInfo ReportLocale => CAKEConfigurationManager.ApplicationConfiguration.UseInternationalFormat

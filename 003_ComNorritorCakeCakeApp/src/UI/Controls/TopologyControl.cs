@@ -24,7 +24,11 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 		/// </summary>
 		private static readonly ParentThenAlphabeticallyComparer CompartmentNameComparer = new ParentThenAlphabeticallyComparer();
 
-		private int? lastRefreshedDeviceDpi;
+		/// <summary>
+		/// Mono's WinForms has no Control.DeviceDpi and raises no DPI changes, so the layout uses
+		/// the 96-DPI base scale.
+		/// </summary>
+		private const int DeviceDpi = 96;
 
 		private bool initialLayoutRefreshQueued;
 
@@ -181,7 +185,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 
 				// The scale factor is relative to 96 DPI. At 144 DPI it is 1.5, so the 120 unit
 				// compartment becomes ceil(180) = 180 px and x = 87 becomes floor(130.5) = 130.
-				float unscaledForCurrentDpi = base.DeviceDpi / 96f;
+				float unscaledForCurrentDpi = DeviceDpi / 96f;
 				int compartmentDimensions = (int)Math.Ceiling(CompartmentDimensionsUnscaled * unscaledForCurrentDpi);
 
 				foreach (var compartmentDisplayWithTargetPosition in targetPositions)
@@ -496,19 +500,6 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 		}
 
 		// Protected Methods (2) 
-
-		protected override void OnDpiChangedAfterParent(EventArgs e)
-		{
-			base.OnDpiChangedAfterParent(e);
-
-			int currentDeviceDpi = base.DeviceDpi;
-			// Repeated DPI notifications at the same DPI do not cause another full relayout.
-			if (lastRefreshedDeviceDpi != currentDeviceDpi)
-			{
-				RefreshCompartmentDisplay(false);
-				lastRefreshedDeviceDpi = currentDeviceDpi;
-			}
-		}
 
 		protected override void OnVisibleChanged(EventArgs e)
 		{
@@ -940,7 +931,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 			System.Drawing.Graphics g = e.Graphics;
 
 			using (System.Drawing.SolidBrush backgroundBrush = new System.Drawing.SolidBrush(item.ColorScheme.CompartmentFillColor))
-			using (System.Drawing.Font itemFont = new System.Drawing.Font("Segoe UI", 14f * (base.DeviceDpi / 96f), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel))
+			using (System.Drawing.Font itemFont = new System.Drawing.Font("Segoe UI", 14f * (DeviceDpi / 96f), System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel))
 			using (System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Brushes.Black))
 			{
 				g.FillRectangle(backgroundBrush, e.Bounds);
@@ -2048,16 +2039,5 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 		}
 
 		#endregion
-	}
-
-	public class SwapCompartmentsEventArgs : EventArgs
-	{
-		#region Properties (2)
-
-		public Compartment Destination { get; set; } = null!;
-
-		public Compartment Source { get; set; } = null!;
-
-		#endregion Properties
 	}
 }

@@ -12,6 +12,10 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms;
 
 public class FitControlForm : Form
 {
+    /// <summary>
+    /// Mono's WinForms has no Control.DeviceDpi, so row heights use the 96-DPI base scale.
+    /// </summary>
+    private const int DeviceDpi = 96;
     private const int ParentModelGroupToolTipHoverThreshold = 500;
     private const int ParentModelGroupToolTipHoverDuration = 10000;
 

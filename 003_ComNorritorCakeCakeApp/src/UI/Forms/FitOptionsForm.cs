@@ -56,16 +56,16 @@ public class FitOptionsForm : Form
             // an automatic setting off would pop a warning.
             initializingOptions = true;
             options = value;
-            convergenceTolerance.Text = convergenceTolerance.Tag = options.ConvergenceTolerance.ToString(CultureInfo.CurrentCulture);
+            convergenceTolerance.Tag = convergenceTolerance.Text = options.ConvergenceTolerance.ToString(CultureInfo.CurrentCulture);
             fitStepIterations.Value = options.FitStepIterations;
             irlsIterations.Value = options.IrlsMaxIterations;
-            irlsTolerance.Text = irlsTolerance.Tag = options.IrlsTolerance.ToString(CultureInfo.CurrentCulture);
+            irlsTolerance.Tag = irlsTolerance.Text = options.IrlsTolerance.ToString(CultureInfo.CurrentCulture);
             mcmcIterations.Value = options.McmcIterations;
             mcmcUseFixedSeed.Checked = options.McmcRandomSeed.HasValue;
             // When no seed is stored, the box still shows a default so that ticking "Use a fixed
             // seed" yields a usable value; the Tag holds the same text as the last-good value for
             // validation.
-            mcmcFixedSeed.Text = mcmcFixedSeed.Tag = options.McmcRandomSeed?.ToString(CultureInfo.CurrentCulture) ?? "1011649";
+            mcmcFixedSeed.Tag = mcmcFixedSeed.Text = options.McmcRandomSeed?.ToString(CultureInfo.CurrentCulture) ?? "1011649";
             AutoHockeyStickBreakPointCheckBox.Checked = options.UseAutomaticHockeyStickBreakPoint;
             AutoIoreParametersCheckBox.Checked = options.UseAutomaticIoreParameters;
             irls.Checked = options.OptimiserType == OptimiserType.IRLS;

@@ -36,6 +36,11 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
         /// single checked item.
         /// </summary>
         private const int MaxDataSetsWS = 1;
+        /// <summary>
+        /// Mono's WinForms has no Control.DeviceDpi and raises no DPI changes, so the splitter uses
+        /// the 96-DPI base scale.
+        /// </summary>
+        private const int DeviceDpi = 96;
 
         private readonly IServiceProvider serviceProvider;
         private readonly IMessenger messenger;
@@ -109,7 +114,6 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             // The handler is async, so it is wrapped in an async lambda. Exceptions it does not
             // catch itself would surface on the synchronisation context.
             exportLogsToolStripMenuItem.Click += async (s, e) => await ExportLogsToolStripMenuItem_Click(s, e).ConfigureAwait(false);
-            DpiChanged += MainForm_DpiChanged;
         }
 
         /// <summary>
@@ -138,7 +142,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
 
             WpfDialogHost.ShowDialog<StartupDialog, StartupDialogViewModel>(this, startupDialogViewModel);
 
-            if (startupDialogViewModel.DialogAction.ActionKind == StartupDialogActionKind.CreateNewDefaultStudy)
+            if (startupDialogViewModel.DialogAction.ActionKind == StartupDialogActionKind.NewDefaultStudy)
             {
                 CreateNewStudy(StudyMode.Default);
                 // The classifier is set after CreateNewStudy because NewModel clears the model. If
@@ -148,8 +152,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
                 return;
             }
 
-            if (startupDialogViewModel.DialogAction.ActionKind ==
-                StartupDialogActionKind.CreateNewPiiWaterSedimentStudy)
+            if (startupDialogViewModel.DialogAction.ActionKind == StartupDialogActionKind.NewPiiStudy)
             {
                 CreateNewStudy(StudyMode.WaterSediment);
                 model.StudyOptions.SecurityClassifier = startupDialogViewModel.DialogAction.SecurityClassifier;
@@ -702,12 +705,12 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
         }
 
         /// <summary>
-        /// Opens a user guide page from AppPath\UserGuide with the shell's default HTML handler. If
+        /// Opens a user guide page from AppPath/UserGuide with the shell's default HTML handler. If
         /// the file is missing, a warning dialog is shown instead.
         /// </summary>
         private static void ShellHelp(string page)
         {
-            var filename = AppPath + "\\UserGuide\\" + page + ".html";
+            var filename = Path.Combine(AppPath, "UserGuide", page + ".html");
 
             if (File.Exists(filename))
             {
@@ -1209,7 +1212,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
                 CenterToScreen();
             }
 
-            if (!fileOpenedInStartup)
+            // WPF does not exist on Mono, so the start-up dialog is skipped there and the empty
+            // default study stays, as when the dialog is cancelled.
+            if (!fileOpenedInStartup && Type.GetType("Mono.Runtime") == null)
             {
                 // Posted with BeginInvoke so the dialog opens after the form has finished showing.
                 // It runs again on every later show, unless a file was opened at startup.
@@ -1258,8 +1263,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             SwitchParametersControl();
             SwitchTopologyControl();
 
-            fitProgress.DataBindings.Add("Visible", bindings.FitRunnerBindings, "Running");
-            fitProgress.DataBindings.Add("Value", bindings.FitRunnerBindings, "PercentComplete");
+            // ToolStripItem has no DataBindings on net48 or Mono, so the tool strip items follow
+            // their bindings' PropertyChanged instead.
+            bindings.FitRunnerBindings.PropertyChanged += (s, e) => (fitProgress.Visible, fitProgress.Value) = (bindings.FitRunnerBindings.Running, bindings.FitRunnerBindings.PercentComplete);
 
             ReportsControl.Initialise(this, model, bindings);
 
@@ -1277,9 +1283,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             renameDataSet.DataBindings.Add("Enabled", bindings.DataPanelBindings, "Editable");
             swapColumns.DataBindings.Add("Enabled", bindings.DataPanelBindings, "Editable");
             sortDataSet.DataBindings.Add("Enabled", bindings.DataPanelBindings, "Editable");
-            runFitToolStripMenuItem.DataBindings.Add("Enabled", bindings.DataPanelBindings, "Editable");
-            GenerateAdvancedNAFTASpreadsheetToolStripMenuItem.DataBindings.Add("Enabled", bindings.DataPanelBindings,
-                "Editable");
+            bindings.DataPanelBindings.PropertyChanged += (s, e) => runFitToolStripMenuItem.Enabled = GenerateAdvancedNAFTASpreadsheetToolStripMenuItem.Enabled = bindings.DataPanelBindings.Editable;
             dataTabs.DataBindings.Add("SelectedIndex", bindings.DataPanelBindings, "SelectedIndex");
             dataTabs.SetUpdateDataSetBinding((name, index) =>
             {
@@ -1490,9 +1494,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             int filenameIndex = -1;
             for (int i = 1; i < cli.Length; i++)
             {
-                // The first argument that does not start with '-' or '/' is taken as the file. An
-                // empty argument would throw on index 0.
-                if (cli[i][0] != '-' && cli[i][0] != '/')
+                // The first argument that does not start with '-' or, where '/' is not the path
+                // separator, '/' is taken as the file. An empty argument would throw on index 0.
+                if (cli[i][0] != '-' && (cli[i][0] != '/' || Path.DirectorySeparatorChar == '/'))
                 {
                     if (filenameIndex < 0)
                     {
@@ -1598,13 +1602,6 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
                     VersionInfo.RVersion = line.Substring(RVersion.Length);
                 }
             }
-        }
-
-        private void MainForm_DpiChanged(object sender, DpiChangedEventArgs e)
-        {
-            // Deferred so the new DPI has taken effect. The scaling is the same as in
-            // MainForm_Load.
-            BeginInvoke(new Action(() => { mainRegion.SplitterDistance = (int)Math.Ceiling(418 * (e.DeviceDpiNew / 96f)); }));
         }
 
         private void OnTopologySwapCompartments(object sender, SwapCompartmentsEventArgs eventArgs)

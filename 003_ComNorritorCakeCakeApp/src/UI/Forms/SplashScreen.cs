@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Com.Norritor.Cake.CakeApp.BI;
 
 namespace Com.Norritor.Cake.CakeApp.UI.Forms;
 
@@ -66,6 +65,30 @@ public class SplashScreen : Form
                 Thread.Sleep(MinimumSplashScreenDisplayTime);
             }
         });
+    }
+
+    /// <summary>
+    /// Shows the start-up splash screen on a UI thread of its own, so it keeps painting while the
+    /// main thread builds the main form and starts R. Returns once the screen's handle exists, so
+    /// callers can Invoke on it (CloseStartUpSplashScreen, critical errors).
+    /// </summary>
+    public static Form ShowSplashScreen()
+    {
+        using var handleCreated = new ManualResetEventSlim();
+        var thread = new Thread(() =>
+        {
+            singletonSplashScreen = new SplashScreen();
+            singletonSplashScreen.HandleCreated += (_, _) => handleCreated.Set();
+            Application.Run(singletonSplashScreen);
+        })
+        {
+            IsBackground = true,
+            Name = "Splash screen",
+        };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        handleCreated.Wait();
+        return singletonSplashScreen;
     }
 
     public static void ShowAbout(IWin32Window parent)

@@ -1,0 +1,34 @@
+namespace Com.Norritor.Cake.CakeApp.Model;
+
+using System.ComponentModel;
+
+/// <summary>
+/// The decline model of a compartment. The names are written to study files and parent
+/// compartments are sorted by this order, so neither may change.
+/// </summary>
+public enum ModelType
+{
+	[Description("Standard")]
+	Standard,
+
+	[Description("SFO")]
+	SFO,
+
+	[Description("FOMC")]
+	FOMC,
+
+	[Description("HS")]
+	HS,
+
+	[Description("DFOP")]
+	DFOP,
+
+	[Description("IORE")]
+	IORE,
+
+	[Description("WS SFO Regulatory")]
+	WS_SFO_Reg,
+
+	[Description("WS SFO Modified")]
+	WS_SFO_Mod,
+}

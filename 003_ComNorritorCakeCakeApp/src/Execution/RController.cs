@@ -103,9 +103,11 @@ namespace Com.Norritor.Cake.CakeApp.Execution
             if (process == null)
             {
                 Console.WriteLine("Starting R.");
-                process = new Process();
-                process.StartInfo = processStartInfo;
-                process.Start();
+                // The field is set only once the process has started, so IsRRunning never reports
+                // a process whose standard input SendToR cannot write to yet.
+                var startedProcess = new Process { StartInfo = processStartInfo };
+                startedProcess.Start();
+                process = startedProcess;
 
                 // Raising priority can fail, for example on an exited process or without rights; R
                 // keeps running at its default priority.

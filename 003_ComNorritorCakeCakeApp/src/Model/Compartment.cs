@@ -455,7 +455,7 @@ public class Compartment : IComparable<Compartment>, INotifyPropertyChanged, IDr
 		}
 
 		var otherFlowFractions = this.FlowFractions
-			.Where(ff => ff.Value != newFlowFraction)
+			.Where(ff => !ReferenceEquals(ff.Value, newFlowFraction))
 			.OrderBy(ff => ff.Key.Name, new Utilities.ParentThenAlphabeticallyComparer());
 		// Without a sink, the last fraction in parent-then-alphabetical order is implied and is
 		// left out of the total.

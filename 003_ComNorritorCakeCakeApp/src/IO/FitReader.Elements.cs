@@ -158,7 +158,7 @@ namespace Com.Norritor.Cake.CakeApp.IO
                     break;
                 case "System Parameters":
                     currentFit.SystemParameters ??= new SystemParameters();
-                    ParseSystemParameters(line);
+                    ParseSystemParameters(originalLine.Substring(colonIndex + 1));
                     break;
             }
         }

@@ -4,13 +4,11 @@ using System.ComponentModel;
 
 /// <summary>
 /// The decline model of a compartment. The names are written to study files and parent
-/// compartments are sorted by this order, so neither may change.
+/// compartments are sorted by this order, so neither may change. SFO comes first so that a
+/// metabolite whose type a fit name leaves out is SFO.
 /// </summary>
 public enum ModelType
 {
-	[Description("Standard")]
-	Standard,
-
 	[Description("SFO")]
 	SFO,
 
@@ -31,4 +29,7 @@ public enum ModelType
 
 	[Description("WS SFO Modified")]
 	WS_SFO_Mod,
+
+	[Description("Standard")]
+	Standard,
 }

@@ -99,10 +99,11 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 mainPart.Document.Save();
             }
             // Runs only after the using block has disposed the package, so the file is closed
-            // before the shell opens it.
+            // before the shell opens it. Mono cannot shell-execute a document, so there xdg-open
+            // opens it.
             new Process
             {
-                StartInfo = new ProcessStartInfo(fileName)
+                StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + fileName + "\"") : new ProcessStartInfo(fileName)
                 {
                     UseShellExecute = true
                 },

@@ -74,6 +74,11 @@ public static class SimpleStatisticalSummaryGenerator
         // Shell execution is needed so the file name resolves to the program registered for the
         // file type, not to an executable.
         fileopener.StartInfo.UseShellExecute = true;
+        // Mono cannot shell-execute a document, so there xdg-open opens it.
+        if (Type.GetType("Mono.Runtime") != null)
+        {
+            fileopener.StartInfo = new ProcessStartInfo("xdg-open", "\"" + fileName + "\"");
+        }
 
         fileopener.Start();
 

@@ -105,9 +105,10 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 mainPart.Document.Save();
             }
             // UseShellExecute is required to open a document path rather than run an executable.
+            // Mono cannot shell-execute a document, so there xdg-open opens it.
             Process process = new()
             {
-                StartInfo = new ProcessStartInfo(fileName)
+                StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + fileName + "\"") : new ProcessStartInfo(fileName)
                 {
                     UseShellExecute = true,
                 }
@@ -204,7 +205,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
             {
                 table.AppendChild(
                     new TableRow(
-                        OpenXmlDocumentBuildingHelper.BuildTextTableCell(header.Item1, true, NarrowCellWidth, header.Item2 > 1)
+                        OpenXmlDocumentBuildingHelper.BuildTextTableCell(header.Item1, true, NarrowCellWidth, header.Item2 > 1, MergedCellValues.Restart)
                     )
                 );
                 for (int i = 1; i < header.Item2; i++)

@@ -482,8 +482,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
         /// <exception cref="System.ArgumentException"></exception>
         internal static string ToReportString(this MissingValueType missingValueType)
         {
-            // Any value other than the three known ones throws, so each new missing-value kind
-            // needs a case here.
+            // Each missing-value kind needs a case here; any other value throws.
             switch (missingValueType)
             {
                 case MissingValueType.NotApplicable:
@@ -492,6 +491,16 @@ namespace Com.Norritor.Cake.CakeApp.Model
                     return "n.d.";
                 case MissingValueType.NotRequired:
                     return "n.r.";
+                case MissingValueType.NotTested:
+                    return "not tested";
+                case MissingValueType.NotConverged:
+                    return "not converged";
+                case MissingValueType.MissingDueToImplicitModel:
+                    return "implicit";
+                case MissingValueType.Fixed:
+                    return "fixed";
+                case MissingValueType.MsSpecified:
+                    return "MS specified";
                 default:
                     throw new ArgumentException($"Unexpected argument value: {missingValueType}.");
             }

@@ -114,6 +114,9 @@ namespace Com.Norritor.Cake.CakeApp
 
       mainForm.Activated += MainForm_ActivatedOrClosing!;
       mainForm.Closing += MainForm_ActivatedOrClosing!;
+      // Mono raises no Activated where there is no window manager (a bare X server), so being
+      // shown also ends the splash screen.
+      mainForm.Shown += MainForm_ActivatedOrClosing!;
 
       // Console output is redirected only after start-up, so the log buffer records what happens
       // from the main form's run onwards.
@@ -122,8 +125,8 @@ namespace Com.Norritor.Cake.CakeApp
     }
 
     /// <summary>
-    /// Runs once, on whichever of Activated or Closing comes first. It closes the splash screen and
-    /// moves critical error ownership to the main form, then detaches itself.
+    /// Runs once, on whichever of Activated, Shown or Closing comes first. It closes the splash
+    /// screen and moves critical error ownership to the main form, then detaches itself.
     /// </summary>
     private static void MainForm_ActivatedOrClosing(object sender, EventArgs e)
     {
@@ -139,6 +142,7 @@ namespace Com.Norritor.Cake.CakeApp
       // Remove event handlers.
       mainForm!.Activated -= MainForm_ActivatedOrClosing!;
       mainForm.Closing -= MainForm_ActivatedOrClosing!;
+      mainForm.Shown -= MainForm_ActivatedOrClosing!;
     }
 
     /// <summary>

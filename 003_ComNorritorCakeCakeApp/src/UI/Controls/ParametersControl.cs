@@ -107,7 +107,6 @@ public class ParametersControl : UserControl
     public static void SetParameterGridProperties(DataGridView grid)
     {
         grid.AutoGenerateColumns = false;
-        grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
 
         // The grid is cleared first, so calling this again does not duplicate the columns.
         grid.Columns.Clear();
@@ -128,6 +127,8 @@ public class ParametersControl : UserControl
         });
         grid.Columns.Add(MakeNumericColumn("LowerLimit", "Lower\u00A0Limit"));
         grid.Columns.Add(MakeNumericColumn("UpperLimit", "Upper\u00A0Limit"));
+        // Set after the columns exist: Mono throws when it sizes a grid that is still being built.
+        grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
     }
 
     public void RefreshParentParameters()

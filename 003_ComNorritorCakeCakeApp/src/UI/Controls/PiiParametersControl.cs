@@ -254,7 +254,6 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             // Columns are built by hand and bound to the row properties by DataPropertyName. The
             // column Names are matched as strings in Parameters_CellFormatting.
             grid.AutoGenerateColumns = false;
-            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             grid.Columns.Clear();
             grid.Columns.Add(
                 new DataGridViewTextBoxColumn() {
@@ -274,6 +273,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             );
             grid.Columns.Add(MakeNumericColumn("LowerLimit", "Lower\u00A0Limit"));
             grid.Columns.Add(MakeNumericColumn("UpperLimit", "Upper\u00A0Limit"));
+            // Set after the columns exist: Mono throws when it sizes a grid that is still being built.
+            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
         }
 
         private static DataGridViewTextBoxColumn MakeNumericColumn(string name, string title) {

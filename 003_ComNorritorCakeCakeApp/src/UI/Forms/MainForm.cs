@@ -1250,6 +1250,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             // Bindings must exist before the controls are initialised, because each control
             // receives them.
             bindings = new UiBindings(this, model, dataTabs);
+            // Mono's data bindings read their source as soon as they are added, not once the form
+            // is created, so the parameter panel's topology is set before the controls bind to it.
+            SelectedDataGroup = null;
             topologyControl.Initialise(this, model, bindings, parametersControl);
             topologyControl.SwapCompartments += OnTopologySwapCompartments;
 
@@ -1318,7 +1321,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
                     bindings.FitSummariesPanelBindings.UpdateFitSummariesTableIfFitsHaveChanged();
                 }
             };
-            this.DataBindings.Add("Text", bindings.FileBindings, "TitlebarText");
+            // Mono's data bindings ignore INotifyPropertyChanged (they follow only <Property>Changed
+            // events), so the title follows the file bindings' PropertyChanged instead.
+            bindings.FileBindings.PropertyChanged += (s, e) => Text = bindings.FileBindings.TitlebarText;
             bindings.DataPanelBindings.BecameDirty += Binding_BecameDirty;
             bindings.StudyOptionsBindings.BecameDirty += Binding_BecameDirty;
             ModelParamBinding.ParameterBecameDirty += Binding_BecameDirty;

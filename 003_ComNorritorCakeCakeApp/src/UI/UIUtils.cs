@@ -20,6 +20,37 @@ namespace Com.Norritor.Cake.CakeApp.UI
       return Color.FromArgb(192 + (c.R - 192) / 2, 192 + (c.G - 192) / 2, 192 + (c.B - 192) / 2);
     }
     /// <summary>
+    /// Mono's data bindings follow only "&lt;Property&gt;Changed" events, not INotifyPropertyChanged,
+    /// so on Mono each binding of the control and its children to such a source rereads its value
+    /// when the source reports a change of that property (or of all properties).
+    /// </summary>
+    public static void FollowPropertyChanged(this Control control)
+    {
+      if (Type.GetType("Mono.Runtime") == null)
+      {
+        return;
+      }
+      foreach (Binding binding in control.DataBindings)
+      {
+        if (binding.DataSource is INotifyPropertyChanged source)
+        {
+          string field = binding.BindingMemberInfo.BindingField;
+          source.PropertyChanged += (_, e) =>
+          {
+            if (e.PropertyName == null || e.PropertyName == field)
+            {
+              if (control.InvokeRequired) control.BeginInvoke(new Action(binding.ReadValue)); else binding.ReadValue();
+            }
+          };
+        }
+      }
+      foreach (Control child in control.Controls)
+      {
+        child.FollowPropertyChanged();
+      }
+    }
+
+    /// <summary>
     /// reads the Description(string) attribute of an enum and returns String value
     /// </summary>
     public static string GetDescription(this IConvertible currentEnum)

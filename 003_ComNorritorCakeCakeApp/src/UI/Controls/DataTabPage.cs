@@ -26,6 +26,7 @@ class DataTabPage: TabPage
         // Keeps the tab caption in sync with the data set name. The direct assignment below sets
         // it immediately as well.
         DataBindings.Add("Text", bindings, "Name");
+        this.FollowPropertyChanged();
 
         ConfigureGridBindings();
         

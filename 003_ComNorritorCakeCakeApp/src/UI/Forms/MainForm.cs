@@ -1331,6 +1331,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             AddFitSummaryTablePropertyChangedListener();
             fitSummariesTabControl.FitSummariesDataGridView.CellClick += FitSummariesDataGridView_CellClick;
             bindings.DataPanelBindings.PropertyChanged += DataPanelBindings_PropertyChanged;
+            this.FollowPropertyChanged();
             // Starts with a default study so every binding has content before the startup dialog
             // appears.
             NewModel(StudyMode.Default);

@@ -283,7 +283,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
             if (Source.DataGroups.Count > 0 && !Source.DataGroupAssignments.ContainsKey(dataSet))
                 Source.DataGroupAssignments[dataSet] = SelectedDataGroup;
 
-            NotifyMultiple(nameof(Source.Data.Count), nameof(SeveralDataSets));
+            NotifyMultiple(nameof(Source.Data.Count), nameof(SeveralDataSets), nameof(MultiDataSetButtonsEnabled));
             var bindings = new DataSetBindings(dataSet, Source, runnerBindings);
             bindings.Data.CurrentTopology = Source.GetTopology(dataSet);
 
@@ -318,7 +318,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 Source.Data.Remove(tab.Bindings.Source);
                 Source.DataGroupAssignments.Remove(tab.Bindings.Source);
                 tab.ClearBindings();
-                NotifyMultiple(nameof(Source.Data.Count), nameof(SeveralDataSets));
+                NotifyMultiple(nameof(Source.Data.Count), nameof(SeveralDataSets), nameof(MultiDataSetButtonsEnabled));
 
                 selectedIndex = -1; // hack: this lets setting SelectedIndex to the usual value take effect
                 // Removing tab 0 keeps index 0. Removing tab 3 selects tab 2.

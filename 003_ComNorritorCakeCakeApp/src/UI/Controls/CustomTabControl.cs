@@ -80,6 +80,13 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
         /// <param name="tab">Current tab.</param>
         public void BeginEditingDataSetName(TabPage tab)
         {
+            // The edit box is put over the tab with Win32 SetParent, so off Windows the inline
+            // rename is skipped.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return;
+            }
+
             this.tabLabelTextBox = new TextBox { Text = tab.Text, Font = tab.Font, };
             if (this.TextBoxMaxLength != null)
             {

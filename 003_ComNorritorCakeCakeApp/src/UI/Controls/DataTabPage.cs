@@ -26,6 +26,9 @@ class DataTabPage: TabPage
         // Keeps the tab caption in sync with the data set name. The direct assignment below sets
         // it immediately as well.
         DataBindings.Add("Text", bindings, "Name");
+        // Mono binds a control's bindings only when its BindingContext changes, not when the page
+        // is later added to the tab control, so the page gets a context of its own.
+        BindingContext = new BindingContext();
         this.FollowPropertyChanged();
 
         ConfigureGridBindings();

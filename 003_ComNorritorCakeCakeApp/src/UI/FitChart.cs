@@ -146,6 +146,9 @@ public class FitChart
 						case FitMetCurve.Lower95:
 						case FitMetCurve.Upper95:
 						case FitMetCurve.Tolerance:
+						case FitMetCurve.DT1000_FFM1:
+						case FitMetCurve.DT1000_FFM_DATA:
+						case FitMetCurve.DT_DATA_FFM1:
 						{
 							Series metCurve = this.Chart.Series.Add(curve.GetDescription());
 							metCurve.ChartType = SeriesChartType.Spline;

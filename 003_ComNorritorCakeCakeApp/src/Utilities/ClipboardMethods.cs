@@ -16,6 +16,12 @@ public static class ClipboardMethods
     // Copies the EMF handle of the metafile and places the copy on the clipboard.
 
     bool bResult = false;
+    // The EMF clipboard is Windows' own; elsewhere gdi32 and user32 do not exist, so nothing is copied.
+    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+    {
+      return bResult;
+    }
+
     var hemfClipboard = mf.GetHenhmetafile();
 
     if (!hemfClipboard.Equals(IntPtr.Zero))

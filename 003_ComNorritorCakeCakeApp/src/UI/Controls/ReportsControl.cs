@@ -1089,7 +1089,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 
         private void UpdateReportRtf(string rtf)
         {
-            reportText.Rtf = rtf;
+            // Mono's RichTextBox shows no pictures and can fail on them, so on Mono the report is
+            // shown without its pictures; Save and Copy use the whole report kept in Tag.
+            reportText.Rtf = Type.GetType("Mono.Runtime") == null ? rtf : System.Text.RegularExpressions.Regex.Replace(rtf, @"\{\\pict[^{}]*(\{[^{}]*\}[^{}]*)*\}", string.Empty);
             // Copy and save are enabled only when there is report text.
             copyRtf.Enabled = saveRtf.Enabled = !string.IsNullOrEmpty(rtf);
         }
@@ -1374,10 +1376,10 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
                 package.Dispose();
             }
 
-            // Open in Excel
+            // Open in Excel. Mono cannot shell-execute a document, so there xdg-open opens it.
             var excel = new Process
             {
-                StartInfo = new ProcessStartInfo(saveNaftaSpreadsheetDialog.FileName)
+                StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + saveNaftaSpreadsheetDialog.FileName + "\"") : new ProcessStartInfo(saveNaftaSpreadsheetDialog.FileName)
                 {
                     UseShellExecute = true
                 }

@@ -894,6 +894,11 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Interoperability", "CA1416:Validate platform compatibility", Justification = "<Pending>")]
 		private void TopologyCopyButton_Click(object? sender, EventArgs e)
 		{
+			// The image goes on the Windows EMF clipboard; elsewhere the recorded EMF cannot even be read back.
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+			{
+				return;
+			}
 
 			using var stream = TopologyImageGenerator.DrawTopology(this.compartmentMapping, new TopologyGraphicsProvider());
 

@@ -302,6 +302,12 @@ public class AdvancedNaftaSpreadsheetForm : Form
         // its extension.
         var process =
             new Process { StartInfo = { UseShellExecute = true, FileName = SaveSpreadsheetDialog.FileName } };
+        // Mono cannot shell-execute a document, so there xdg-open opens it.
+        if (Type.GetType("Mono.Runtime") != null)
+        {
+            process.StartInfo = new ProcessStartInfo("xdg-open", "\"" + SaveSpreadsheetDialog.FileName + "\"");
+        }
+
         process.Start();
 
         DialogResult = DialogResult.OK;

@@ -1,0 +1,175 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using Com.Norritor.Cake.CakeApp.Model;
+using Com.Norritor.Cake.CakeApp.Tests.UI.Forms;
+using Com.Norritor.Cake.CakeApp.UI.Controls;
+using static Com.Norritor.Cake.CakeApp.Tests.UI.Forms.MainFormHarness;
+
+namespace Com.Norritor.Cake.CakeApp.Tests.UI;
+
+/// <summary>
+/// The result jobs of the main window (Graph, Fit Reports and Fit Summaries tabs, the advanced NAFTA
+/// spreadsheet, the topology image), driven through their controls on the study files with
+/// completed fits in tests/Data/Reports, opened with File › Open as a user does.
+/// </summary>
+[Collection("MainForm")]
+public class ResultsJobsTests
+{
+  private readonly string folder = Directory.CreateDirectory(Path.Combine(SettingsHome, "results", Guid.NewGuid().ToString("N"))).FullName;
+
+  private static T Named<T>(Control parent, string name) where T : Control => Descendants(parent).OfType<T>().First(c => c.Name == name);
+
+  private static LinkLabel Link(Control parent, string text) => Descendants(parent).OfType<LinkLabel>().First(l => l.Text == text);
+
+  private static string SourcePath([CallerFilePath] string path = "") => path;
+
+  private MainFormHarness OpenStudy(string file)
+  {
+    var harness = new MainFormHarness();
+    var study = Path.Combine(folder, file);
+    File.Copy(Path.Combine(Path.GetDirectoryName(SourcePath())!, "..", "Data", "Reports", file), study);
+    Answering(() => harness.Click("openToolStripMenuItem"), ChooseFile(study));
+    Assert.Equal(file + " - CAKE", harness.Form.Text);
+    return harness;
+  }
+
+  /// <summary>
+  /// Runs the action that shows one of the main window's own dialogs (made once, when the window
+  /// starts) and, once it is on screen, uses it as the user does and closes it if still open.
+  /// </summary>
+  private static void WithDialog(Form dialog, Action action, Action use)
+  {
+    using var timer = new Timer { Interval = 200 };
+    timer.Tick += (_, _) =>
+    {
+      if (dialog.Visible)
+      {
+        timer.Stop();
+        use();
+        if (dialog.Visible)
+        {
+          dialog.Close();
+        }
+      }
+    };
+    timer.Start();
+    action();
+  }
+
+  private static void Show(ReportsControl reports, LinkLabel link)
+  {
+    link.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(link, [EventArgs.Empty]);
+    Application.DoEvents();
+  }
+
+  [Fact]
+  public void GraphSelectorsPlotTheChosenDataSetsAndFitsAndExportGraphSavesAPng()
+  {
+    using var harness = OpenStudy("soil.csf");
+    var dataSets = harness.Get<CustomCheckedListBox>("dataSetSelectorListBox");
+    var fits = harness.Get<CustomCheckedListBox>("fitSelectorListBox");
+    var chart = harness.Get<Chart>("graphChartControl");
+
+    dataSets.SetItemChecked(dataSets.Items.IndexOf("Soil B"), true);
+    Application.DoEvents();
+    var fit = fits.Items.Cast<string>().ToList().FindIndex(f => f.StartsWith("Soil B", StringComparison.Ordinal));
+    fits.SetItemChecked(fit, true);
+    Application.DoEvents();
+    Assert.Equal(["Fit Soil B (SFO):101", "Observed Soil A:16", "Observed Soil B:20"], chart.Series.Select(s => s.Name + ":" + s.Points.Count));
+
+    var png = Path.Combine(folder, "graph.png");
+    var export = harness.Get<Form>("propertiesChartExportForm");
+    WithDialog(export, harness.Get<Button>("exportChartButton").PerformClick, () => Answering(Named<Button>(export, "SaveChartButton").PerformClick, ChooseFile(png)));
+    using var image = System.Drawing.Image.FromFile(png);
+    Assert.Equal(600, image.Width);
+
+    // Copy puts an EMF on the Windows clipboard; elsewhere it tells that it could not copy.
+    WithDialog(export, harness.Get<Button>("exportChartButton").PerformClick, () => Answering(Named<Button>(export, "copyChartButton").PerformClick, Press("OK")));
+  }
+
+  [Fact]
+  public void ReportLinksShowTheReportAndSaveWritesItWithItsPictures()
+  {
+    using var harness = OpenStudy("soil.csf");
+    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
+    var reports = harness.Get<ReportsControl>("ReportsControl");
+
+    Show(reports, Link(reports, "Final Report (All Final Fits)"));
+    Assert.True(Named<RichTextBox>(reports, "reportText").Text.Contains("CAKE Kinetic Evaluation Report"));
+
+    var saved = Path.Combine(folder, "report.rtf");
+    Answering(Named<Button>(reports, "saveRtf").PerformClick, ChooseFile(saved));
+    Assert.True(File.ReadAllText(saved).Contains(@"{\pict"));
+  }
+
+  [Fact]
+  public void NaftaSpreadsheetsAreSavedFromTheEpaSequenceAndTheFitMenu()
+  {
+    using var harness = OpenStudy("soil.csf");
+    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
+    var reports = harness.Get<ReportsControl>("ReportsControl");
+
+    var sequenceSheet = Path.Combine(folder, "sequence.xlsx");
+    Answering(Named<Button>(reports, "NaftaButton").PerformClick, ChooseFile(sequenceSheet));
+    Assert.True(new FileInfo(sequenceSheet).Length > 0);
+
+    var advancedSheet = Path.Combine(folder, "advanced.xlsx");
+    var form = harness.Get<Form>("advancedNaftaSpreadsheetForm");
+    WithDialog(form, () => harness.Click("GenerateAdvancedNAFTASpreadsheetToolStripMenuItem"), () =>
+    {
+      var first = Named<ComboBox>(form, "FirstFitComboBox");
+      first.SelectedIndex = first.Items.Count - 1;
+      Answering(Named<Button>(form, "SaveSpreadsheetButton").PerformClick, ChooseFile(advancedSheet));
+    });
+    Assert.True(new FileInfo(advancedSheet).Length > 0);
+  }
+
+  [Fact]
+  public void CopyingFittedValuesSetsTheInitialValuesOfTheFitsDataGroup()
+  {
+    using var harness = OpenStudy("soil.csf");
+    var model = harness.Get<DataModel>("model");
+    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
+    var reports = harness.Get<ReportsControl>("ReportsControl");
+    var copy = Descendants(Named<Control>(reports, "seq_Soil B (SFO)")).OfType<Button>().Single();
+
+    Answering(copy.PerformClick, Press("Yes"));
+    var a1 = model.GetParentCompartment(model.DataGroups.Single(g => g.ToString() == "With A1")).Metabolites.Single(c => c.Name == "A1");
+    Assert.Equal(0.050000022, a1.Model.Parameters["k"].InitialValue);
+  }
+
+  [Fact]
+  public void FitSummariesExportTheSelectedFits()
+  {
+    using var harness = OpenStudy("soil.csf");
+    var tabs = harness.Get<TabControl>("tabs");
+    tabs.SelectedTab = harness.Get<TabPage>("fitSummariesTabPage");
+    var summaries = harness.Get<FitSummariesTabControl>("fitSummariesTabControl");
+    var grid = summaries.FitSummariesDataGridView;
+    Application.DoEvents();
+    Assert.Equal(7, grid.Rows.Count);
+
+    grid.Rows[6].Cells[0].Value = true;
+    foreach (var (button, file) in new[] { ("exportFitSummaryWithGraphsButton", "graphs.docx"), ("exportDetailedStatisticalSummaryButton", "detailed.docx"), ("exportSimpleStatisticalSummaryButton", "simple.docx") })
+    {
+      var docx = Path.Combine(folder, file);
+      Answering(Named<Button>(summaries, button).PerformClick, ChooseFile(docx));
+      for (var wait = 0; wait < 300 && !File.Exists(docx); wait++)
+      {
+        Application.DoEvents();
+        System.Threading.Thread.Sleep(100);
+      }
+
+      Assert.True(File.Exists(docx), file);
+    }
+  }
+
+  [Fact]
+  public void CopyTopologyImageLeavesTheWindowWorking()
+  {
+    using var harness = OpenStudy("soil.csf");
+    Named<Button>(harness.Get<TopologyControl>("topologyControl"), "topologyCopyButton").PerformClick();
+    Assert.True(harness.Form.Visible);
+  }
+}

@@ -714,7 +714,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
 
             if (File.Exists(filename))
             {
-                new Process { StartInfo = new ProcessStartInfo(filename) { UseShellExecute = true } }.Start();
+                // Mono cannot shell-execute a document, so there xdg-open opens it.
+                new Process { StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + filename + "\"") : new ProcessStartInfo(filename) { UseShellExecute = true } }.Start();
             }
             else
             {

@@ -166,20 +166,11 @@ public class MainFormTests
   {
     using var harness = new MainFormHarness();
 
-    // The guide is found, so no "couldn't find the documentation" warning comes up. Handing it to
-    // the desktop's browser is outside the program: Mono refuses to shell-open a file that is not
-    // executable here.
+    // The guide is found, so no "couldn't find the documentation" warning comes up, and it is
+    // handed to xdg-open; with no desktop here xdg-open falls back to $BROWSER, made a no-op.
     Assert.True(File.Exists(Path.Combine(MainForm.AppPath, "UserGuide", "contents.html")));
-    Answering(() =>
-    {
-      try
-      {
-        harness.Click("contentsToolStripMenuItem");
-      }
-      catch (System.ComponentModel.Win32Exception)
-      {
-      }
-    });
+    Environment.SetEnvironmentVariable("BROWSER", "true");
+    Answering(() => harness.Click("contentsToolStripMenuItem"));
 
     var about = false;
     Answering(() => harness.Click("aboutCAKEToolStripMenuItem"), dialog =>

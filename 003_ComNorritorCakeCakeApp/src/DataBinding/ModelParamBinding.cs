@@ -95,7 +95,9 @@ public class ModelParamBinding : BaseBindings, IModelParamBinding
         // own order.
         paramsList.AddRange(c.Model.Parameters.Select(param => GetBinding(c.Model, param.Key, prefix)));
         paramsList.AddRange(FlowFractionBinding.GetBindingList(c, prefix));
-        return paramsList;
+        // Mono's grids read every row with the first row's properties unless the source is an
+        // array, whose element type is the interface.
+        return paramsList.ToArray();
     }
 
     private static IModelParamBinding GetBinding(CompModel model, string paramName, string? prefix)

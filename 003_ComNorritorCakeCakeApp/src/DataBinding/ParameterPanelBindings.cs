@@ -68,7 +68,8 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 // names including the export-name prefix. Entries are therefore grouped by
                 // metabolite first and by parameter name second.
                 list.Sort(); // Sort list to get the order f1, f2, k1, nonexport, k_form etc.
-                return list;
+                // An array, so that Mono's grid reads the flow fractions through the interface.
+                return list.ToArray();
             }
         }
 

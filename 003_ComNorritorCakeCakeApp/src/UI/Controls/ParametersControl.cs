@@ -565,7 +565,13 @@ public class ParametersControl : UserControl
     private void MetaboliteModelsPanel_MouseMove(object sender, MouseEventArgs e)
     {
         // Disabled controls get no mouse messages, so their tooltips would never appear; the panel
-        // forwards WM_MOUSEMOVE to the control under the cursor instead.
+        // forwards WM_MOUSEMOVE to the control under the cursor instead. That message is sent with
+        // Win32 SendMessage, so off Windows it is skipped.
+        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        {
+            return;
+        }
+
         var point = metaboliteModelsPanel.PointToClient(Cursor.Position);
         var child = metaboliteModelsPanel.GetChildAtPoint(point) as Panel;
         if (child != null && !child.Enabled)
@@ -624,8 +630,10 @@ public class ParametersControl : UserControl
 
     private void ParameterPanelBindings_CompartmentModelChanged(object sender, CompartmentModelChangedEventArgs e)
     {
-        // Any compartment model change marks the file as unsaved.
+        // Any compartment model change marks the file as unsaved, and the metabolite grid lists
+        // the parameters of the new model.
         bindings.FileBindings.IsDirty = true;
+        bindings.ParameterPanelBindings.NotifyPropertyChanged(nameof(ParameterPanelBindings.MetaboliteParameters));
     }
 
     private void DataGridView_CellDoubleClick(object sender, DataGridViewCellEventArgs e)

@@ -46,6 +46,12 @@ public class FitControlForm : Form
     public FitControlForm()
     {
         InitializeComponent();
+        // Mono sizes an auto-sized form without the width of a docked child, which leaves this
+        // form a few pixels wide; undocked, the table gives the form its width.
+        if (Type.GetType("Mono.Runtime") != null)
+        {
+            tableLayoutPanelOuter.Dock = DockStyle.None;
+        }
 
         hoverTimer.Tick += TimerEventProcessor;
         hoverTimer.Start();

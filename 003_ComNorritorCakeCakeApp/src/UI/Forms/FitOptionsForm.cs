@@ -280,10 +280,16 @@ public class FitOptionsForm : Form
     /// <summary>
     /// Disabled controls do not receive mouse messages, so their tooltips never show. Forwarding
     /// WM_MOUSEMOVE from the form to a disabled checkbox under the cursor lets the "not relevant"
-    /// tooltip appear. The point is in form client coordinates, not the checkbox's.
+    /// tooltip appear. The point is in form client coordinates, not the checkbox's. The message is
+    /// sent with Win32 SendMessage, so off Windows it is skipped.
     /// </summary>
     void FitOptionsForm_MouseMove(object sender, MouseEventArgs e)
     {
+        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        {
+            return;
+        }
+
         Point clientPosition = PointToClient(Cursor.Position);
         if (GetChildAtPoint(clientPosition) is CheckBox childAtPoint && childAtPoint.Enabled is false)
         {

@@ -41,6 +41,16 @@ public class DataJobsTests
     grid.EndEdit();
   }
 
+  // A left click in the middle of the cell.
+  private static void MouseClick(DataGridView grid, DataGridViewCell cell)
+  {
+    var bounds = grid.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
+    var at = new MouseEventArgs(MouseButtons.Left, 1, bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2, 0);
+    typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(grid, [at]);
+    typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(grid, [at]);
+    typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(grid, [at]);
+  }
+
   // Ctrl+V in the sheet's first cell.
   private static void Paste(DataGridView grid, string text)
   {
@@ -199,5 +209,27 @@ public class DataJobsTests
       return true;
     });
     Assert.Equal(["Soils", "Group 2"], model.DataGroups.Select(g => g.DisplayName));
+
+    // The sheet is moved to Group 2 with a click on its cell in the Data tab; Group 2 has no A1,
+    // so closing warns of the data loss (cancelled once, then continued) and asks about the emptied
+    // group ("No" keeps the dialog open); Soils is then deleted.
+    Answering(() => Click(harness.Form, "manageDataGroupsButton"), dialog =>
+    {
+      var tabs = Named<TabControl>(dialog, "manageDataGroupsTabControl");
+      tabs.SelectedIndex = 1;
+      var groups = Named<DataGridView>(dialog, "dataSetAssignmentGridView");
+      MouseClick(groups, groups["Group 2", groups.Rows.Cast<DataGridViewRow>().Single(r => r.Cells[0].Value == sheet).Index]);
+      Assert.Equal("Group 2", model.DataGroupAssignments[sheet].DisplayName);
+      Answering(dialog.Close, Press("Cancel"));
+      Assert.Equal(5, sheet.Data[0].Concentrations["A1"]);
+      Answering(dialog.Close, Press("Continue"), Press("No"));
+      tabs.SelectedIndex = 0;
+      Named<ListBox>(dialog, "dataGroupsListBox").SelectedIndex = 0;
+      Click(dialog, "deleteButton");
+      dialog.BeginInvoke(new Action(dialog.Close));
+      return true;
+    });
+    Assert.Equal(["Group 2"], model.DataGroups.Select(g => g.DisplayName));
+    Assert.False(sheet.Data[0].Concentrations.ContainsKey("A1"));
   }
 }

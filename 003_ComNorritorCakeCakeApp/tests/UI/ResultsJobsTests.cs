@@ -166,6 +166,38 @@ public class ResultsJobsTests
   }
 
   [Fact]
+  public void FitSummariesCollapseACompartmentFromItsHeaderAndLinkToTheReport()
+  {
+    using var harness = OpenStudy("soil.csf");
+    var tabs = harness.Get<TabControl>("tabs");
+    tabs.SelectedTab = harness.Get<TabPage>("fitSummariesTabPage");
+    var grid = harness.Get<FitSummariesTabControl>("fitSummariesTabControl").FitSummariesDataGridView;
+    Application.DoEvents();
+    var columns = grid.Columns.Count;
+
+    // A click in the top half of the Parent header, with the pointer there.
+    var header = grid.GetCellDisplayRectangle(grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText.StartsWith("Parent:", StringComparison.Ordinal)).Index, -1, true);
+    var point = new System.Drawing.Point(header.X + header.Width / 2, header.Y + header.Height / 4);
+    Cursor.Position = grid.PointToScreen(point);
+    Application.DoEvents();
+    MouseClick(grid, point);
+    Assert.True(grid.Columns.Count < columns);
+
+    var link = grid.GetCellDisplayRectangle(1, 6, false);
+    MouseClick(grid, new System.Drawing.Point(link.X + link.Width / 2, link.Y + link.Height / 2));
+    Assert.Same(harness.Get<TabPage>("fitTab"), tabs.SelectedTab);
+    Assert.True(Named<RichTextBox>(harness.Get<ReportsControl>("ReportsControl"), "reportText").Text.Contains(grid[1, 6].Value.ToString()));
+  }
+
+  private static void MouseClick(Control control, System.Drawing.Point point)
+  {
+    var at = new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0);
+    typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, [at]);
+    typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, [at]);
+    typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, [at]);
+  }
+
+  [Fact]
   public void CopyTopologyImageLeavesTheWindowWorking()
   {
     using var harness = OpenStudy("soil.csf");

@@ -22,9 +22,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
             exportFitSummaryWithGraphsButton.Click += async (s, e) => await ExportSummaryWithGraphsButton_Click(s, e).ConfigureAwait(true);
             exportDetailedStatisticalSummaryButton.Click += async (s, e) => await ExportDetailedStatisticalSummaryButton_Click(s, e).ConfigureAwait(true);
             exportSimpleStatisticalSummaryButton.Click += async (s, e) => await ExportSimpleStatisticalSummaryButton_Click(s, e).ConfigureAwait(true);
-            // Header clicks go to ShowOrHideCompartment. CellClick is a separate event from the
-            // CellContentClick wiring in the designer.
-            fitSummariesDataGridView.CellClick += ShowOrHideCompartment;
+            // Header clicks go to ShowOrHideCompartment. ColumnHeaderMouseClick is a separate event
+            // from the CellContentClick wiring in the designer; Mono raises no CellClick for headers.
+            fitSummariesDataGridView.ColumnHeaderMouseClick += (s, e) => ShowOrHideCompartment(s, new DataGridViewCellEventArgs(e.ColumnIndex, e.RowIndex));
 
             // The empty table takes its column names from the designer column header texts, so
             // renaming a header renames the table column too.

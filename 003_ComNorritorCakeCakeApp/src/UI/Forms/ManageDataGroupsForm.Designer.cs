@@ -152,6 +152,7 @@ partial class ManageDataGroupsForm
         dataSetAssignmentGridView.TabIndex = 0;
         dataSetAssignmentGridView.CellPainting += DataSetAssignmentGridView_CellPainting;
         dataSetAssignmentGridView.CurrentCellDirtyStateChanged += Grid_CurrentCellDirtyStateChanged;
+        dataSetAssignmentGridView.CellContentClick += Grid_CurrentCellDirtyStateChanged;
         // 
         // DataSetColumn
         // 

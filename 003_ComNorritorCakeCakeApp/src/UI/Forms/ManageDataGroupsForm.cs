@@ -338,7 +338,8 @@ public partial class ManageDataGroupsForm : Form
 
     /// <summary>
     /// This fires on the first click, before the edit is committed, so the reassignment takes
-    /// effect immediately.
+    /// effect immediately. Mono's check box cell never marks the cell dirty, so the click on the
+    /// cell's content (CellContentClick) runs it too.
     /// </summary>
     private void Grid_CurrentCellDirtyStateChanged(object sender, EventArgs e)
     {

@@ -259,8 +259,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 
         /// <summary>
         /// Builds the clip and hit path: the connector, the sink circle and the body, each padded
-        /// by 2 units. Winding fill keeps overlapping shapes solid rather than punching holes where
-        /// they overlap.
+        /// by 2 units. Winding fill keeps overlapping shapes solid in the hit path rather than
+        /// punching holes where they overlap.
         /// </summary>
         private void AdjustRegion()
         {
@@ -335,7 +335,16 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
                 MiddleOffset.Y - scale * (CompartmentSizeUnscaled * 0.5F + 2),
                 scale * (CompartmentSizeUnscaled + 4),
                 scale * (CompartmentSizeUnscaled + 4));
-            Region = new Region(path);
+            // Mono's libgdiplus ignores the winding fill when it turns a path into a region, so
+            // the overlapping shapes cut holes through the body and its label. The region is
+            // therefore the union of the separate shapes.
+            Region region = new(Rectangle.Empty);
+            using GraphicsPathIterator shapes = new(path);
+            for (GraphicsPath shape = new(); shapes.NextSubpath(shape, out _) > 0; shape = new())
+            {
+                region.Union(shape);
+            }
+            Region = region;
         }
 
         /// <summary>

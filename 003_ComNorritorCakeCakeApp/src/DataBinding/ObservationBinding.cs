@@ -18,8 +18,8 @@ public class ObservationBinding : CustomTypeDescriptor, IEditableObject, INotify
     private DataModel model;
     private ObservationBindingCollection host;
     /// <summary>
-    /// A non-permanent row is the grid's new-row entry; it becomes permanent on EndEdit and is
-    /// removed on CancelEdit.
+    /// A non-permanent row is the grid's new-row entry; it becomes permanent on EndEdit (on Mono
+    /// also once a value is set) and is removed on CancelEdit.
     /// </summary>
     private bool permanent = false; // track whether we're a "real" child or the ghost entry
     private bool timeChanged; // track whether time's been changed
@@ -127,6 +127,9 @@ public class ObservationBinding : CustomTypeDescriptor, IEditableObject, INotify
             {
                 GetValues(cmp)[rn] = v;
             }
+            // Mono's grid cancels, rather than ends, the edit of a new row it commits, so a row
+            // with a value set is made permanent here.
+            if (Type.GetType("Mono.Runtime") != null) cmp.permanent = true;
             cmp.NotifyPropertyChanged(rn);
         }
 

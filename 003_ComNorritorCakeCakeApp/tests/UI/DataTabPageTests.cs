@@ -60,6 +60,36 @@ public class DataTabPageTests
     grid[0, 2].Selected = true;
     grid.Press(Keys.Control | Keys.Delete);
     Assert.Equal([7.0], dataSet.Data.Select(o => o.Time));
+
+    // Typing a value into an empty sheet's new row adds that observation.
+    var typed = new DataSet(model) { Name = "Soil B" };
+    model.Data.Add(typed);
+    var typedPage = new DataTabPage(new DataSetBindings(typed, model, new FitRunnerBindings(new FitRunner(model, new ParameterEstimator()), form)), provider);
+    tabs.TabPages.Add(typedPage);
+    tabs.SelectedTab = typedPage;
+    typedPage.UpdateData();
+    grid = provider.Grid;
+    grid.CurrentCell = grid[0, 0];
+    grid.BeginEdit(true);
+    grid.EditingControl.Text = "3";
+    grid.NotifyCurrentCellDirty(true);
+    grid.EndEdit();
+    Assert.Equal(3.0, typed.Data[0].Time);
+    Assert.Equal(2, grid.RowCount);
+
+    // Pasting into an empty sheet adds exactly the pasted rows, plus the grid's new row.
+    var pasted = new DataSet(model) { Name = "Soil C" };
+    model.Data.Add(pasted);
+    var pastedPage = new DataTabPage(new DataSetBindings(pasted, model, new FitRunnerBindings(new FitRunner(model, new ParameterEstimator()), form)), provider);
+    tabs.TabPages.Add(pastedPage);
+    tabs.SelectedTab = pastedPage;
+    pastedPage.UpdateData();
+    grid = provider.Grid;
+    grid.CurrentCell = grid[0, 0];
+    grid.Press(Keys.Control | Keys.V);
+    Assert.Equal([0.0, 7.0, 14.0], pasted.Data.Select(o => o.Time));
+    Assert.Equal(4, grid.RowCount);
+    Assert.Equal(6, grid.SelectedCells.Count);
     form.Close();
   }
 }

@@ -598,6 +598,12 @@ class DataTabPage: TabPage
         {
             Bindings.Data.RemoveAt(Bindings.Data.PermanentCount);
         }
+        // Mono's grid loses a row when the pending row is removed, so it rereads the list and the
+        // pasted cells are selected again.
+        var pastedCells = grid.SelectedCells.Cast<DataGridViewCell>().Select(x => (x.ColumnIndex, x.RowIndex)).ToList();
+        Bindings.Data.BeginUpdate();
+        Bindings.Data.EndUpdate();
+        foreach (var (column, row) in pastedCells.Where(x => x.RowIndex < grid.RowCount)) grid[column, row].Selected = true;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Com.Norritor.Cake.CakeApp.Model;
@@ -101,6 +102,29 @@ public class ResultsJobsTests
     var saved = Path.Combine(folder, "report.rtf");
     Answering(Named<Button>(reports, "saveRtf").PerformClick, ChooseFile(saved));
     Assert.True(File.ReadAllText(saved).Contains(@"{\pict"));
+
+    var text = Named<RichTextBox>(reports, "reportText");
+    Clipboard.Clear();
+    Named<Button>(reports, "copyRtf").PerformClick();
+    Assert.True(Clipboard.ContainsData(DataFormats.Rtf));
+    Assert.True(Clipboard.GetText().Contains("CAKE Kinetic Evaluation Report"));
+
+    var options = harness.Get<DataModel>("model").StudyOptions;
+    var advanced = Named<CheckBox>(reports, "advancedReports");
+    Assert.False(options.AdvancedReports);
+    Assert.False(text.Text.Contains("Lower (95%) CI"));
+    advanced.Checked = true;
+    Application.DoEvents();
+    Assert.True(options.AdvancedReports);
+    Assert.True(text.Text.Contains("Lower (95%) CI"));
+
+    var individual = Named<ComboBox>(reports, "reportIndividualCharts");
+    var pictures = Regex.Matches((string)text.Tag, @"\{\\pict").Count;
+    Assert.Equal(IndividualChartOptions.No, options.IndividualCharts);
+    individual.SelectedIndex = (int)IndividualChartOptions.Yes;
+    Application.DoEvents();
+    Assert.Equal(IndividualChartOptions.Yes, options.IndividualCharts);
+    Assert.True(Regex.Matches((string)text.Tag, @"\{\\pict").Count > pictures);
   }
 
   [Fact]

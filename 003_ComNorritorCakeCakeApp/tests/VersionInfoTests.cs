@@ -1,3 +1,7 @@
+// libgdiplus is not thread-safe: charts and reports drawn by test classes running side by side
+// crashed the test host, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Com.Norritor.Cake.CakeApp.Tests;
 
 public class VersionInfoTests

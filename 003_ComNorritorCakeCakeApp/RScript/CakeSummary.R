@@ -128,6 +128,14 @@ CakeDoPlot <- function(fit) {
   tmax <- max(fit$obs$time)
   tg <- if (tmax > 0) seq(0, tmax, length.out = 101) else 0
   sim <- cakeSimulate(fit$model, fit$par, fit$state, tg, fit$problem$atol)
+  # One extra curve per metabolite, <M>_DT1000: the metabolite with a DT50 of 1000 (its k, or k2
+  # if DFOP) and the fitted formation fractions; such columns enable the extra metabolite curves.
+  for (cn in if (fit$model$ws) character() else fit$model$comps[-1]) {
+    p <- fit$par; p[[paste0(if (fit$model$type[[cn]] == "DFOP") "k2_" else "k_", cn)]] <- log(2) / 1000
+    x <- cakeSimulate(fit$model, p, fit$state, tg, fit$problem$atol)[, cn, drop = FALSE]
+    colnames(x) <- paste0(cn, "_DT1000")
+    if (all(is.finite(x))) sim <- cbind(sim, x)
+  }
   tab <- cbind(time = cakeFmt(tg), matrix(cakeFmt(sim), nrow(sim), dimnames = list(NULL, colnames(sim))))
   cat("<PLOT MODEL START>\n")
   w <- apply(nchar(rbind(colnames(tab), tab)), 2, max); rn <- as.character(seq_along(tg)); wr <- max(nchar(rn))

@@ -74,6 +74,13 @@ public class FitJobsTests(RSession r)
         Assert.Equal(0.6, results.FittedMeans["f_Parent_to_A1"], 1e-4);
         Assert.Equal(Ln2 / 0.05, results.DataResults["A1"].Dt50, 1e-3);
         Assert.Equal(20, results.DataResults["A1"].Fitted.Count);
+
+        // R's extra curve, A1 with a DT50 of 1000 and the fitted formation fraction, is the curve
+        // the report draws for "DT50 = 1000; ffm = as fitted".
+        var extra = results.ExtraDataResults["A1_DT1000"];
+        var drawn = new FitCurveModel(results).GetFitMetCurve("A1", FitMetCurve.DT1000_FFM_DATA, true).data;
+        Assert.Equal(extra.Select(p => p.X), drawn.Select(p => p.X));
+        Assert.All(extra.Zip(drawn, (a, b) => a.Y - b.Y), d => Assert.Equal(0, d, 1e-3));
     }
 
     public static IEnumerable<object[]> ParentModels() =>

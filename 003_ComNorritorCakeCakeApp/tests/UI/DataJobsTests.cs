@@ -175,10 +175,12 @@ public class DataJobsTests
     Assert.Equal(["Time\tParent", "0\t100", "7\t60"], File.ReadAllLines(tsv));
   }
 
-  [Fact]
-  public void NewDataGroupAndManageDataGroupsCreateAndRenameGroups()
+  /// <summary>
+  /// A sheet with A1 data, given to Group 1 by New Data Group; a second group with an empty sheet
+  /// of its own and no A1.
+  /// </summary>
+  private static DataSet TwoGroups(MainFormHarness harness)
   {
-    using var harness = OnDataTab(new MainFormHarness());
     var model = harness.Get<DataModel>("model");
     Click(harness.Form, "newDataSet");
     var sheet = model.Data.Single();
@@ -197,6 +199,15 @@ public class DataJobsTests
     });
     Assert.Equal(["Group 1", "Group 2"], model.DataGroups.Select(g => g.DisplayName));
     Assert.Equal(2, model.Data.Count);
+    return sheet;
+  }
+
+  [Fact]
+  public void NewDataGroupAndManageDataGroupsCreateAndRenameGroups()
+  {
+    using var harness = OnDataTab(new MainFormHarness());
+    var model = harness.Get<DataModel>("model");
+    var sheet = TwoGroups(harness);
 
     // Manage Data Groups: a group is renamed inline from the Rename button (Enter commits).
     Answering(() => Click(harness.Form, "manageDataGroupsButton"), dialog =>
@@ -230,6 +241,26 @@ public class DataJobsTests
       return true;
     });
     Assert.Equal(["Group 2"], model.DataGroups.Select(g => g.DisplayName));
+    Assert.False(sheet.Data[0].Concentrations.ContainsKey("A1"));
+  }
+
+  [Fact]
+  public void DeletingAGroupWarnsOfTheDataItsSheetsLoseInTheGroupTheyMoveTo()
+  {
+    using var harness = OnDataTab(new MainFormHarness());
+    var model = harness.Get<DataModel>("model");
+    var sheet = TwoGroups(harness);
+
+    Answering(() => Click(harness.Form, "manageDataGroupsButton"), dialog =>
+    {
+      Named<ListBox>(dialog, "dataGroupsListBox").SelectedIndex = 0;
+      Answering(() => Click(dialog, "deleteButton"), Press("Cancel"));
+      Assert.Equal(2, model.DataGroups.Count);
+      Answering(() => Click(dialog, "deleteButton"), Press("Continue"));
+      dialog.BeginInvoke(new Action(dialog.Close));
+      return true;
+    });
+    Assert.Equal("Group 2", model.DataGroupAssignments[sheet].DisplayName);
     Assert.False(sheet.Data[0].Concentrations.ContainsKey("A1"));
   }
 }

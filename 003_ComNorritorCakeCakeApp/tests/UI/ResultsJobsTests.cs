@@ -128,6 +128,34 @@ public class ResultsJobsTests
   }
 
   [Fact]
+  public void ExtraMetaboliteCurvesOpenForAFitWithAMetaboliteAndAddTheChosenCurveToItsReport()
+  {
+    using var harness = OpenStudy("soil.csf");
+    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
+    var reports = harness.Get<ReportsControl>("ReportsControl");
+    var button = Named<Button>(reports, "ExtraMetaboliteCurvesBtn");
+    var curves = Named<GroupBox>(reports, "ExtraMetaboliteCurvesGroup");
+    var text = Named<RichTextBox>(reports, "reportText");
+    LinkLabel SequenceLink(string fit) => Descendants(Named<Control>(reports, "seq_" + fit)).OfType<LinkLabel>().Last();
+
+    // A parent-only fit has no extra curves, so the button does nothing.
+    Show(reports, SequenceLink("Soil A (SFO)"));
+    button.PerformClick();
+    Assert.False(curves.Visible);
+
+    // The curves are drawn in the per-compartment graphs.
+    Named<ComboBox>(reports, "reportIndividualCharts").SelectedIndex = (int)IndividualChartOptions.Yes;
+    Show(reports, SequenceLink("Soil B (SFO)"));
+    var report = (string)text.Tag;
+    button.PerformClick();
+    Assert.True(curves.Visible);
+    Named<CheckBox>(reports, "Dt1000FfmDataCheckBox").Checked = true;
+    Application.DoEvents();
+    Assert.True(button.Text.Contains("1/3"));
+    Assert.NotEqual(report, (string)text.Tag);
+  }
+
+  [Fact]
   public void NaftaSpreadsheetsAreSavedFromTheEpaSequenceAndTheFitMenu()
   {
     using var harness = OpenStudy("soil.csf");
@@ -154,13 +182,34 @@ public class ResultsJobsTests
   {
     using var harness = OpenStudy("soil.csf");
     var model = harness.Get<DataModel>("model");
-    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
     var reports = harness.Get<ReportsControl>("ReportsControl");
-    var copy = Descendants(Named<Control>(reports, "seq_Soil B (SFO)")).OfType<Button>().Single();
 
-    Answering(copy.PerformClick, Press("Yes"));
+    // The button is clicked on the Fit Reports tab, which is brought back to the front each time.
+    Button Copy()
+    {
+      harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
+      return Descendants(Named<Control>(reports, "seq_Soil B (SFO)")).OfType<Button>().Single();
+    }
+
+    Answering(Copy().PerformClick, Press("Yes"));
     var a1 = model.GetParentCompartment(model.DataGroups.Single(g => g.ToString() == "With A1")).Metabolites.Single(c => c.Name == "A1");
     Assert.Equal(0.050000022, a1.Model.Parameters["k"].InitialValue);
+
+    // Once the fit's data set is renamed its group is unknown: the user chooses (Cancel changes
+    // nothing, All Groups copies into each group).
+    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("dataTab");
+    var sheets = harness.Get<CustomTabControl>("dataTabs");
+    sheets.SelectedTab = sheets.TabPages.Cast<TabPage>().Single(t => t.Text == "Soil B");
+    Answering(Named<Button>(harness.Form, "renameDataSet").PerformClick, dialog =>
+    {
+      Named<TextBox>(dialog, "answer").Text = "Soil C";
+      return Press("OK")(dialog);
+    });
+    var parentOnly = model.GetParentCompartment(model.DataGroups.Single(g => g.ToString() == "Parent only"));
+    Answering(Copy().PerformClick, Press("Cancel"));
+    Assert.False(parentOnly.HasMetabolites);
+    Answering(Copy().PerformClick, Press("All Groups"), Press("Yes"));
+    Assert.Equal(0.050000022, parentOnly.Metabolites.Single(c => c.Name == "A1").Model.Parameters["k"].InitialValue);
   }
 
   [Fact]

@@ -1233,7 +1233,11 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
                 fitButton.KeyDown += FitStepButton_KeyDown;
                 fitButton.BackColor = SystemColors.Window;
                 fitButton.BorderStyle = BorderStyle.FixedSingle;
-                fitButton.Padding = new Padding((int)Math.Ceiling(scale * 5));
+                // Mono's LinkLabel draws its text shifted by the padding, out of its own box, and
+                // sizes a bordered link too short for its text unless GDI+ measures it.
+                bool mono = Type.GetType("Mono.Runtime") != null;
+                fitButton.Padding = mono ? Padding.Empty : new Padding((int)Math.Ceiling(scale * 5));
+                fitButton.UseCompatibleTextRendering = mono;
                 fitButton.AutoSize = true;
                 fitSequencePanel.Controls.Add(fitButton);
             }
@@ -1256,7 +1260,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
                         TextAlign = ContentAlignment.BottomLeft,
                         Tag = sequence,
                         Margin = new Padding((int)Math.Ceiling(2 * scale)),
-                        Padding = new Padding((int)Math.Ceiling(scale * 5)),
+                        Padding = fitButton.Padding,
                         AutoSize = true
                     };
                     wholeSeqButton.Click += FitStepButton_Click;

@@ -1,6 +1,7 @@
 using Com.Norritor.Cake.CakeApp.Utilities;
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 
 namespace Com.Norritor.Cake.CakeApp.UI
@@ -48,6 +49,19 @@ namespace Com.Norritor.Cake.CakeApp.UI
       {
         child.FollowPropertyChanged();
       }
+    }
+
+    /// <summary>
+    /// Starts the process, which opens a document through the shell. Mono cannot shell-execute a
+    /// document, so there xdg-open opens it.
+    /// </summary>
+    public static void StartDocument(this Process process)
+    {
+      if (Type.GetType("Mono.Runtime") != null)
+      {
+        process.StartInfo = new ProcessStartInfo("xdg-open", "\"" + process.StartInfo.FileName + "\"");
+      }
+      process.Start();
     }
 
     /// <summary>

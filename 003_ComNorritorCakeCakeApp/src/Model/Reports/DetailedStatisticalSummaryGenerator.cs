@@ -2,6 +2,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using System.Diagnostics;
+using Com.Norritor.Cake.CakeApp.UI;
 
 namespace Com.Norritor.Cake.CakeApp.Model.Reports
 {
@@ -99,15 +100,14 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 mainPart.Document.Save();
             }
             // Runs only after the using block has disposed the package, so the file is closed
-            // before the shell opens it. Mono cannot shell-execute a document, so there xdg-open
-            // opens it.
+            // before the shell opens it.
             new Process
             {
-                StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + fileName + "\"") : new ProcessStartInfo(fileName)
+                StartInfo = new ProcessStartInfo(fileName)
                 {
                     UseShellExecute = true
                 },
-            }.Start();
+            }.StartDocument();
         }
 
         /// <summary>

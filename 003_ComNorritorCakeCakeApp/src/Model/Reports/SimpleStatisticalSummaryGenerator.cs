@@ -1,5 +1,6 @@
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
+using Com.Norritor.Cake.CakeApp.UI;
 using Com.Norritor.Cake.CakeApp.Utilities;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -74,13 +75,7 @@ public static class SimpleStatisticalSummaryGenerator
         // Shell execution is needed so the file name resolves to the program registered for the
         // file type, not to an executable.
         fileopener.StartInfo.UseShellExecute = true;
-        // Mono cannot shell-execute a document, so there xdg-open opens it.
-        if (Type.GetType("Mono.Runtime") != null)
-        {
-            fileopener.StartInfo = new ProcessStartInfo("xdg-open", "\"" + fileName + "\"");
-        }
-
-        fileopener.Start();
+        fileopener.StartDocument();
 
     }
 

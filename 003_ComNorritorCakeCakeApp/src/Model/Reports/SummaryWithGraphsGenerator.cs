@@ -1,4 +1,5 @@
 using Com.Norritor.Cake.CakeApp.Model.Reports;
+using Com.Norritor.Cake.CakeApp.UI;
 using Com.Norritor.Cake.CakeApp.Utilities;
 
 using DocumentFormat.OpenXml;
@@ -105,15 +106,14 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                 mainPart.Document.Save();
             }
             // UseShellExecute is required to open a document path rather than run an executable.
-            // Mono cannot shell-execute a document, so there xdg-open opens it.
             Process process = new()
             {
-                StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + fileName + "\"") : new ProcessStartInfo(fileName)
+                StartInfo = new ProcessStartInfo(fileName)
                 {
                     UseShellExecute = true,
                 }
             };
-            process.Start();
+            process.StartDocument();
             // The warning is shown after the document is already open, since missing charts do not
             // stop the export.
             if (notAllChartsCouldBeCreated)

@@ -1380,15 +1380,15 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
                 package.Dispose();
             }
 
-            // Open in Excel. Mono cannot shell-execute a document, so there xdg-open opens it.
+            // Open in Excel
             var excel = new Process
             {
-                StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + saveNaftaSpreadsheetDialog.FileName + "\"") : new ProcessStartInfo(saveNaftaSpreadsheetDialog.FileName)
+                StartInfo = new ProcessStartInfo(saveNaftaSpreadsheetDialog.FileName)
                 {
                     UseShellExecute = true
                 }
             };
-            excel.Start();
+            excel.StartDocument();
         }
 
         private void FitStepButton_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using Com.Norritor.Cake.CakeApp.Model;
 using Com.Norritor.Cake.CakeApp.Model.Reports;
+using Com.Norritor.Cake.CakeApp.UI;
 using OfficeOpenXml;
 using SysIO = System.IO;
 
@@ -302,13 +303,7 @@ public class AdvancedNaftaSpreadsheetForm : Form
         // its extension.
         var process =
             new Process { StartInfo = { UseShellExecute = true, FileName = SaveSpreadsheetDialog.FileName } };
-        // Mono cannot shell-execute a document, so there xdg-open opens it.
-        if (Type.GetType("Mono.Runtime") != null)
-        {
-            process.StartInfo = new ProcessStartInfo("xdg-open", "\"" + SaveSpreadsheetDialog.FileName + "\"");
-        }
-
-        process.Start();
+        process.StartDocument();
 
         DialogResult = DialogResult.OK;
         Close();

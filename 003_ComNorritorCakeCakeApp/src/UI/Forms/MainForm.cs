@@ -714,8 +714,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
 
             if (File.Exists(filename))
             {
-                // Mono cannot shell-execute a document, so there xdg-open opens it.
-                new Process { StartInfo = Type.GetType("Mono.Runtime") != null ? new ProcessStartInfo("xdg-open", "\"" + filename + "\"") : new ProcessStartInfo(filename) { UseShellExecute = true } }.Start();
+                new Process { StartInfo = new ProcessStartInfo(filename) { UseShellExecute = true } }.StartDocument();
             }
             else
             {

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -167,10 +168,23 @@ public class MainFormTests
     using var harness = new MainFormHarness();
 
     // The guide is found, so no "couldn't find the documentation" warning comes up, and it is
-    // handed to xdg-open; with no desktop here xdg-open falls back to $BROWSER, made a no-op.
-    Assert.True(File.Exists(Path.Combine(MainForm.AppPath, "UserGuide", "contents.html")));
-    Environment.SetEnvironmentVariable("BROWSER", "true");
-    Answering(() => harness.Click("contentsToolStripMenuItem"));
+    // handed to xdg-open, here one that writes down what it was asked to open.
+    var bin = Directory.CreateDirectory(Path.Combine(SettingsHome, "bin")).FullName;
+    var opened = Path.Combine(bin, "opened.txt");
+    File.WriteAllText(Path.Combine(bin, "xdg-open"), $"#!/bin/sh\necho \"$1\" > '{opened}'\n");
+    Process.Start("chmod", $"+x '{Path.Combine(bin, "xdg-open")}'")!.WaitForExit();
+    var path = Environment.GetEnvironmentVariable("PATH");
+    Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+    try
+    {
+      Answering(() => harness.Click("contentsToolStripMenuItem"));
+      SpinWait.SpinUntil(() => File.Exists(opened), TimeSpan.FromSeconds(10));
+    }
+    finally
+    {
+      Environment.SetEnvironmentVariable("PATH", path);
+    }
+    Assert.Equal(Path.Combine(MainForm.AppPath, "UserGuide", "contents.html"), File.ReadAllText(opened).Trim());
 
     var about = false;
     Answering(() => harness.Click("aboutCAKEToolStripMenuItem"), dialog =>

@@ -113,9 +113,9 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             double newWater = ParseOrZero(textBoxWaterColVol.Text);
             var poreText = textBoxPoreWaterVol.Text?.Trim();
             var newPorePresent = !string.IsNullOrWhiteSpace(poreText);
-            // An empty pore-water box means "not provided" and is stored as 0. The presence flag
+            // An empty pore-water box means "not provided" and is stored as NaN. The presence flag
             // is compared separately, so clearing a box that held 0 still counts as a change.
-            double newPore = newPorePresent ? ParseOrZero(poreText) : 0d;
+            double newPore = newPorePresent ? ParseOrZero(poreText) : double.NaN;
             double newOc = ParseOrZero(textBoxOrganicCarbonPercent.Text);
             double newKoc = ParseOrZero(textBoxKocCE.Text);
 

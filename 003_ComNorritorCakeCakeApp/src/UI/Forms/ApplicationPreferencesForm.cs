@@ -15,6 +15,12 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             // accepted because the box is not a drop-down list.
             this.securityClassifierInput.Items.Clear();
             this.securityClassifierInput.Items.AddRange([.. ApplicationConfiguration.DefinedSecurityClassifiers]);
+            // Mono's button hands its DialogResult to the form whatever OkButton_Click decides, so
+            // there OkButton_Click closes the form itself.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.okButton.DialogResult = DialogResult.None;
+            }
         }
 
         private void OkButton_Click(object sender, EventArgs e)
@@ -70,6 +76,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
 
                 CAKEConfigurationManager.ApplicationConfiguration.UseInternationalFormat = internationalFormatCheckbox.Checked;
                 CAKEConfigurationManager.SaveChanges();
+                this.DialogResult = DialogResult.OK;
             }
             else
             {

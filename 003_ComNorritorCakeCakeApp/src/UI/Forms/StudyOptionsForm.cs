@@ -59,7 +59,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             options.MeasurementUnits = measurementUnitsInput.Text;
             options.TimeUnits = timeUnitsInput.Text;
             options.DecayTimeThreshold = decayTimeThresholdInput.SelectedIndex == 1 ? DecayTimeThreshold.Threshold10000 : DecayTimeThreshold.Threshold1000;
-            options.SecurityClassifier = securityClassifierInput.Text;
+            // An empty box leaves the classifier null, so reports use the application's default.
+            options.SecurityClassifier = securityClassifierInput.Text.Length == 0 ? null : securityClassifierInput.Text;
             options.Comments = commentsInput.Text;
             options.Date = dateInput.Value.Date;
             options.HydrolysisAqueousStudy = hydrolysisAqueousStudyCheckBox.Checked;

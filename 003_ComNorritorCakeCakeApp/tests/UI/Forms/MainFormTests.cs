@@ -19,7 +19,7 @@ public class MainFormTests
   // Kept after the test: Mono's file dialog opens in the folder it was last used in.
   private readonly string folder = Directory.CreateDirectory(Path.Combine(SettingsHome, "studies", Guid.NewGuid().ToString("N"))).FullName;
 
-  private static T Named<T>(Form dialog, string name) where T : Control => Descendants(dialog).OfType<T>().Single(c => c.Name == name);
+  private static T Named<T>(Control dialog, string name) where T : Control => Descendants(dialog).OfType<T>().Single(c => c.Name == name);
 
   [Fact]
   public void NewStudiesSwitchTheTopologyAndParameterPanelsToTheStudyMode()
@@ -84,6 +84,33 @@ public class MainFormTests
   }
 
   [Fact]
+  public void AnEmptyPoreWaterVolumeIsEstimatedAndExitAfterNewOrOpenAsksNothing()
+  {
+    using var harness = new MainFormHarness();
+    var study = Path.Combine(folder, "water.csf");
+    var panel = harness.Get<PiiParametersControl>("piiParametersControl");
+    harness.Click("pIIWaterSedimentStudyToolStripMenuItem");
+    // Mono validates every box on Exit, the hidden ones too.
+    harness.Form.ValidateChildren();
+    Assert.Equal("(untitled) - CAKE", harness.Form.Text);
+
+    foreach (var (box, value) in new[] { ("textBoxSedMass", "100"), ("textBoxVRatio", "4"), ("textBoxWaterColVol", "400"), ("textBoxOrganicCarbonPercent", "2"), ("textBoxKocCE", "50") })
+    {
+      Named<TextBox>(panel, box).Text = value;
+    }
+
+    harness.Form.ValidateChildren();
+    Assert.Equal("0.6226", Named<Label>(panel, "labelVolWaterContentValue").Text);
+    Assert.Equal("2.465", Named<Label>(panel, "labelBetaValue").Text);
+    Answering(() => harness.Click("saveasToolStripMenuItem"), ChooseFile(study));
+    Assert.False(File.ReadAllText(study).Contains("Vpw"));
+
+    Answering(() => harness.Click("openToolStripMenuItem"), ChooseFile(study));
+    Answering(() => harness.Click("exitToolStripMenuItem"));
+    Assert.False(harness.Form.Visible);
+  }
+
+  [Fact]
   public void ExitAsksAboutUnsavedChangesAndCancelKeepsTheWindowOpen()
   {
     using var harness = new MainFormHarness();
@@ -110,6 +137,8 @@ public class MainFormTests
     Assert.Equal("Soil study", model.StudyOptions.Name);
     Assert.Equal("hours", model.StudyOptions.TimeUnits);
     Assert.Equal("(untitled)* - CAKE", harness.Form.Text);
+    // The untouched classifier box leaves the study on the application's default.
+    Assert.Null(model.StudyOptions.SecurityClassifier);
 
     string? shown = null;
     Answering(() => harness.Click("studyOptionsMenuItem"), dialog =>
@@ -125,12 +154,24 @@ public class MainFormTests
   {
     using var harness = new MainFormHarness();
 
+    var warned = false;
     Answering(() => harness.Click("applicationPreferencesMenuItem"), dialog =>
     {
-      Named<RadioButton>(dialog, "USLetterRadioButton").Checked = true;
-      Named<RadioButton>(dialog, "IcamaRadioButton").Checked = true;
-      Named<ComboBox>(dialog, "securityClassifierInput").Text = "Confidential";
-      return Press("OK")(dialog);
+      if (dialog is not ApplicationPreferencesForm)
+      {
+        // "Are you sure … empty?": No keeps the preferences open with their edits.
+        warned = Press("No")(dialog);
+        return false;
+      }
+
+      if (!warned)
+      {
+        Named<RadioButton>(dialog, "USLetterRadioButton").Checked = true;
+        Named<RadioButton>(dialog, "IcamaRadioButton").Checked = true;
+      }
+
+      Named<ComboBox>(dialog, "securityClassifierInput").Text = warned ? "Confidential" : string.Empty;
+      return Press("OK")(dialog) && warned;
     });
 
     Assert.StartsWith(SettingsHome, ApplicationConfiguration.FileName);

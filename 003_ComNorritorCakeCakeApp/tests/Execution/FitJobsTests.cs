@@ -34,11 +34,12 @@ public class FitJobsTests(RSession r)
     {
         var results = r.Run(RSession.Study("sfo.csv"), ModelType.SFO).Final();
 
-        Assert.Equal(0.1, results.FittedMeans["k_Parent"], 1e-6);
-        Assert.Equal(100, results.FittedMeans["Parent_0"], 1e-4);
+        // The data are made with k 0.07 and M0 95, away from the start values 0.1 and 100.
+        Assert.Equal(0.07, results.FittedMeans["k_Parent"], 1e-6);
+        Assert.Equal(95, results.FittedMeans["Parent_0"], 1e-4);
         var parent = results.DataResults["Parent"];
-        Assert.Equal(Ln2 / 0.1, parent.Dt50, 1e-4);
-        Assert.Equal(Ln10 / 0.1, parent.Dt90, 1e-4);
+        Assert.Equal(Ln2 / 0.07, parent.Dt50, 1e-4);
+        Assert.Equal(Ln10 / 0.07, parent.Dt90, 1e-4);
         // The replicate means lie on the curve: 0 % error, 2 parameters, 8 times - 2 = 6 df.
         Assert.Equal(0, parent.Chi2.Error, 1e-3);
         Assert.Equal(new[] { 2.0, 6.0 }, new[] { parent.Chi2.Parameters, parent.Chi2.DegreesOfFreedom });
@@ -46,7 +47,7 @@ public class FitJobsTests(RSession r)
         Assert.Equal(observed.OrderBy(v => v), parent.Observed.OrderBy(v => v));
         for (int i = 0; i < parent.Times.Count; i++)
         {
-            Assert.Equal(100 * Math.Exp(-0.1 * parent.Times[i]), parent.Fitted[i], 1e-4);
+            Assert.Equal(95 * Math.Exp(-0.07 * parent.Times[i]), parent.Fitted[i], 1e-4);
             Assert.Equal(parent.Observed[i] - parent.Fitted[i], parent.Residuals[i], 1e-6);
         }
 
@@ -54,7 +55,7 @@ public class FitJobsTests(RSession r)
         Assert.Equal(50, results.ModelTimes.Last());
         for (int i = 0; i < results.ModelTimes.Count; i++)
         {
-            Assert.Equal(100 * Math.Exp(-0.1 * results.ModelTimes[i]), parent.Modelled[i], 1e-4);
+            Assert.Equal(95 * Math.Exp(-0.07 * results.ModelTimes[i]), parent.Modelled[i], 1e-4);
         }
     }
 
@@ -69,7 +70,7 @@ public class FitJobsTests(RSession r)
         // Parent to sink, then A1 with Parent fixed, then both together.
         Assert.Equal(new[] { "Parent", "A1", "Final" }, runner.CompletedFits.Select(s => s.Step.Name()));
         var results = runner.Final();
-        Assert.Equal(0.1, results.FittedMeans["k_Parent"], 1e-5);
+        Assert.Equal(0.07, results.FittedMeans["k_Parent"], 1e-5);
         Assert.Equal(0.05, results.FittedMeans["k_A1"], 1e-5);
         Assert.Equal(0.6, results.FittedMeans["f_Parent_to_A1"], 1e-4);
         Assert.Equal(Ln2 / 0.05, results.DataResults["A1"].Dt50, 1e-3);
@@ -140,7 +141,7 @@ public class FitJobsTests(RSession r)
 
         Assert.Equal(4711, first.MCMCSeed);
         Assert.Equal(first.FittedMeans.ToArray(), second.FittedMeans.ToArray());
-        Assert.Equal(0.1, first.FittedMeans["k_Parent"], 0.002);
+        Assert.Equal(0.07, first.FittedMeans["k_Parent"], 0.002);
         Assert.True(first.FittedErrors["k_Parent"] > 0);
     }
 
@@ -233,7 +234,7 @@ public class FitJobsTests(RSession r)
         Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
         Assert.False(runner.Running);
         r.WaitUntilReady();
-        Assert.Equal(0.1, r.Run(RSession.Study("sfo.csv"), ModelType.SFO).Final().FittedMeans["k_Parent"], 1e-6);
+        Assert.Equal(0.07, r.Run(RSession.Study("sfo.csv"), ModelType.SFO).Final().FittedMeans["k_Parent"], 1e-6);
     }
 
     [Fact]
@@ -248,6 +249,6 @@ public class FitJobsTests(RSession r)
 
         Assert.True(failed.ErrorMessage.Contains("lower bound above upper bound for: k_Parent"), failed.ErrorMessage);
         Assert.False(failed.IsFitValid);
-        Assert.Equal(0.1, r.Run(RSession.Study("sfo.csv"), ModelType.SFO).Final().FittedMeans["k_Parent"], 1e-6);
+        Assert.Equal(0.07, r.Run(RSession.Study("sfo.csv"), ModelType.SFO).Final().FittedMeans["k_Parent"], 1e-6);
     }
 }

@@ -1,30 +1,28 @@
 using Com.Norritor.Cake.CakeApp.Model;
+using Com.Norritor.Cake.CakeApp.Tests.UI.Forms;
 
 namespace Com.Norritor.Cake.CakeApp.Tests.Model;
 
+[Collection("MainForm")]
 public class NewStudyTests
 {
-  // As MainForm.NewModel: the shared model is cleared in place, then the mode is set.
-  private static DataModel NewStudy(DataModel model, StudyMode mode)
-  {
-    model.Clear();
-    model.StudyOptions.StudyMode = mode;
-    return model;
-  }
-
   [Theory]
-  [InlineData(StudyMode.Default)]
-  [InlineData(StudyMode.WaterSediment)]
-  public void NewStudyHasOneParentPerParentModelAndDefaultParameters(StudyMode mode)
+  [InlineData("defaultStudyToolStripMenuItem", StudyMode.Default)]
+  [InlineData("pIIWaterSedimentStudyToolStripMenuItem", StudyMode.WaterSediment)]
+  public void NewStudyHasOneParentPerParentModelAndDefaultParameters(string menuItem, StudyMode mode)
   {
-    var used = new DataModel();
+    using var harness = new MainFormHarness();
+    var used = harness.Get<DataModel>("model");
     used.Data.Add(new DataSet(used));
     used.StudyOptions.Name = "old";
     used.SystemParameters.Koc = 5;
     var options = used.StudyOptions;
 
-    var model = NewStudy(used, mode);
+    // File › New clears the window's shared model in place, then sets the mode.
+    MainFormHarness.Answering(() => harness.Click(menuItem));
+    var model = harness.Get<DataModel>("model");
 
+    Assert.Same(used, model);
     Assert.Same(options, model.StudyOptions);
     Assert.Equal(mode, model.StudyOptions.StudyMode);
     Assert.Empty(model.Data);

@@ -17,10 +17,12 @@ internal static class ReportStudies
     /// </summary>
     public const string ChartsCollection = "Report charts";
 
+    public static string PathOf(string file) => Path.Combine(Path.GetDirectoryName(SourcePath())!, "..", "Data", "Reports", file);
+
     public static DataModel Load(string file)
     {
         var model = new DataModel();
-        Loader.Load(model, Path.Combine(Path.GetDirectoryName(SourcePath())!, "..", "Data", "Reports", file));
+        Loader.Load(model, PathOf(file));
         return model;
     }
 

@@ -1,31 +1,30 @@
-using System.Globalization;
-using System.Text;
+using System.Reflection;
 using System.Windows.Forms;
 using Com.Norritor.Cake.CakeApp.Execution;
 using Com.Norritor.Cake.CakeApp.Model;
-using Com.Norritor.Cake.CakeApp.Model.Reports;
+using Com.Norritor.Cake.CakeApp.Tests.UI.Forms;
+using Com.Norritor.Cake.CakeApp.UI.Controls;
+using static Com.Norritor.Cake.CakeApp.Tests.UI.Forms.MainFormHarness;
 
 namespace Com.Norritor.Cake.CakeApp.Tests.Reports;
 
-[Collection(ReportStudies.ChartsCollection)]
+[Collection("MainForm")]
 public class RtfReportTests
 {
-    private static readonly CultureInfo Locale = CultureInfo.InvariantCulture;
-
     /// <summary>
-    /// One sequence's part of a report as ReportsControl.GetSequenceRtf builds it: the header with
-    /// the topology picture, each chosen step with its charts, the footer.
+    /// Opens the study with File › Open, then clicks a link of the Fit Reports tab (chosen among
+    /// its links) and gives back the whole report, which the window keeps in the text box's Tag
+    /// for Save and Copy.
     /// </summary>
-    private static string SequenceRtf(DataModel model, CompletedFitSequence seq, Func<FitResults, bool> filter, bool showDataSetName, IndividualChartOptions individualCharts)
+    private static string Report(MainFormHarness harness, string file, Func<IEnumerable<LinkLabel>, LinkLabel> link)
     {
-        var sb = new StringBuilder(ReportGenerator.GetSequenceHeader(seq, Locale, showDataSetName));
-        foreach (var step in seq.Steps.Where(filter))
-        {
-            var generator = new ReportGenerator(model, seq.InitialModelState, step, seq.Options, Locale);
-            sb.Append(generator.GenerateRtf(true, true, individualCharts, new List<FitMetCurve>()));
-        }
-
-        return sb.Append(ReportGenerator.GetSequenceFooter(seq)).ToString();
+        Answering(() => harness.Click("openToolStripMenuItem"), ChooseFile(ReportStudies.PathOf(file)));
+        harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
+        var reports = harness.Get<ReportsControl>("ReportsControl");
+        var clicked = link(Descendants(reports).OfType<LinkLabel>());
+        typeof(LinkLabel).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(clicked, [EventArgs.Empty]);
+        Application.DoEvents();
+        return (string)Descendants(reports).OfType<RichTextBox>().Single(r => r.Name == "reportText").Tag;
     }
 
     private static int Count(string rtf, string text) => rtf.Split(new[] { text }, StringSplitOptions.None).Length - 1;
@@ -39,10 +38,11 @@ public class RtfReportTests
     [InlineData("ws.csf", "System 1 (WS_SFO_Reg)", "alpha_Parent_W_to_Parent_S")]
     public void SequenceReportHoldsEveryStepWithChartsAndTopology(string file, string sequenceName, string fittedParameter)
     {
-        var model = ReportStudies.Load(file);
-        var seq = model.Sequence(sequenceName);
+        using var harness = new MainFormHarness();
+        var seq = ReportStudies.Load(file).Sequence(sequenceName);
 
-        string rtf = ReportGenerator.WrapReport(SequenceRtf(model, seq, _ => true, false, IndividualChartOptions.Yes), seq, model, "Unclassified", Locale, new DateTimeProvider());
+        // The last link of a sequence's panel shows the whole sequence.
+        string rtf = Report(harness, file, links => links.Last(l => l.Parent.Name == "seq_" + sequenceName));
 
         foreach (var step in seq.Steps)
         {
@@ -68,16 +68,11 @@ public class RtfReportTests
     [InlineData(true)]
     public void CompleteAndFinalReportsHoldTheirStepsOfEverySequence(bool finalOnly)
     {
+        using var harness = new MainFormHarness();
         var model = ReportStudies.Load("soil.csf");
         Func<FitResults, bool> filter = finalOnly ? step => step.Final || step.IsEpaFit : _ => true;
 
-        var sb = new StringBuilder();
-        foreach (var seq in model.CompletedFits)
-        {
-            sb.Append(SequenceRtf(model, seq, filter, true, model.StudyOptions.IndividualCharts));
-        }
-
-        string rtf = ReportGenerator.WrapReport(sb.ToString(), null!, model, "Unclassified", Locale, new DateTimeProvider());
+        string rtf = Report(harness, "soil.csf", links => links.Single(l => l.Text == (finalOnly ? "Final Report (All Final Fits)" : "Complete Report (All Fits)")));
 
         Assert.True(model.CompletedFits.All(seq => rtf.Contains(seq.DisplayName)));
         int steps = model.CompletedFits.Sum(seq => seq.Steps.Count(filter));

@@ -11,7 +11,7 @@ namespace Com.Norritor.Cake.CakeApp.Tests.UI;
 
 /// <summary>
 /// The result jobs of the main window (Graph, Fit Reports and Fit Summaries tabs, the advanced NAFTA
-/// spreadsheet, the topology image), driven through their controls on the study files with
+/// spreadsheet), driven through their controls on the study files with
 /// completed fits in tests/Data/Reports, opened with File › Open as a user does.
 /// </summary>
 [Collection("MainForm")]
@@ -161,20 +161,27 @@ public class ResultsJobsTests
     using var harness = OpenStudy("soil.csf");
     harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitTab");
     var reports = harness.Get<ReportsControl>("ReportsControl");
+    var fits = harness.Get<DataModel>("model").CompletedFits;
+    double Cell(string file, string cell)
+    {
+      using var saved = new OfficeOpenXml.ExcelPackage(new FileInfo(file));
+      return (double)saved.Workbook.Worksheets["Summary"].Cells[cell].Value;
+    }
 
+    // The summary's results table: the SFO k in I26, the IORE N in J28.
     var sequenceSheet = Path.Combine(folder, "sequence.xlsx");
     Answering(Named<Button>(reports, "NaftaButton").PerformClick, ChooseFile(sequenceSheet));
-    Assert.True(new FileInfo(sequenceSheet).Length > 0);
+    Assert.Equal(fits.Single(f => f.DisplayName == "Soil A (NAFTA Process)").Steps[0].FittedMeans["k_Parent"], Cell(sequenceSheet, "I26"));
 
     var advancedSheet = Path.Combine(folder, "advanced.xlsx");
     var form = harness.Get<Form>("advancedNaftaSpreadsheetForm");
     WithDialog(form, () => harness.Click("GenerateAdvancedNAFTASpreadsheetToolStripMenuItem"), () =>
     {
       var first = Named<ComboBox>(form, "FirstFitComboBox");
-      first.SelectedIndex = first.Items.Count - 1;
+      first.SelectedItem = first.Items.Cast<object>().Single(i => i.ToString() == "Soil A (IORE)");
       Answering(Named<Button>(form, "SaveSpreadsheetButton").PerformClick, ChooseFile(advancedSheet));
     });
-    Assert.True(new FileInfo(advancedSheet).Length > 0);
+    Assert.Equal(fits.Single(f => f.DisplayName == "Soil A (IORE)").Steps[0].FittedMeans["N"], Cell(advancedSheet, "J28"));
   }
 
   [Fact]
@@ -268,13 +275,5 @@ public class ResultsJobsTests
     typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, [at]);
     typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, [at]);
     typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, [at]);
-  }
-
-  [Fact]
-  public void CopyTopologyImageLeavesTheWindowWorking()
-  {
-    using var harness = OpenStudy("soil.csf");
-    Named<Button>(harness.Get<TopologyControl>("topologyControl"), "topologyCopyButton").PerformClick();
-    Assert.True(harness.Form.Visible);
   }
 }

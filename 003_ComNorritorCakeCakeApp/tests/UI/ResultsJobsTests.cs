@@ -236,6 +236,10 @@ public class ResultsJobsTests
 
       Assert.True(File.Exists(docx), file);
     }
+
+    // Opening the study again rebuilds the table with nothing ticked, so nothing can be exported.
+    Answering(() => harness.Click("openToolStripMenuItem"), ChooseFile(Path.Combine(folder, "soil.csf")));
+    Assert.False(Named<Button>(summaries, "exportSimpleStatisticalSummaryButton").Enabled);
   }
 
   [Fact]
@@ -247,6 +251,16 @@ public class ResultsJobsTests
     var grid = harness.Get<FitSummariesTabControl>("fitSummariesTabControl").FitSummariesDataGridView;
     Application.DoEvents();
     var columns = grid.Columns.Count;
+
+    // Every row draws its Chi-Squared and Rate Parameters values, each of their lines.
+    using var drawn = new System.Drawing.Bitmap(grid.Width, grid.Height);
+    grid.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
+    foreach (var (column, row) in from DataGridViewRow r in grid.Rows from c in new[] { 4, 5 } select (c, r.Index))
+    {
+      var cell = grid.GetCellDisplayRectangle(column, row, false);
+      var inked = Enumerable.Range(cell.Top + 1, cell.Height - 2).Where(y => Enumerable.Range(cell.Left + 1, cell.Width - 2).Any(x => drawn.GetPixel(x, y).GetBrightness() < 0.4)).ToList();
+      Assert.True(inked.Count > 0 && inked.Last() - inked.First() > grid.Font.Height * (grid[column, row].FormattedValue.ToString()!.Split('\n').Length - 1), $"row {row}, column {column}");
+    }
 
     // A click in the top half of the Parent header, with the pointer there.
     var header = grid.GetCellDisplayRectangle(grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText.StartsWith("Parent:", StringComparison.Ordinal)).Index, -1, true);

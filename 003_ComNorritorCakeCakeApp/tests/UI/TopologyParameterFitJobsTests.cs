@@ -82,6 +82,15 @@ public class TopologyParameterFitJobsTests
     Assert.True(parent.Metabolites.Select(m => m.Name).SequenceEqual(["A1"]));
     Assert.True(Named<CompartmentDisplay>(topology, "a1display").Active);
 
+    // A click on A1's sink goes, as X11 routes it on Mono, to the topmost control whose rectangle
+    // holds that point.
+    var a1 = Named<CompartmentDisplay>(topology, "a1display");
+    var sink = Point.Round(new PointF(a1.Left + a1.MiddleOffset.X + 31, a1.Top + a1.MiddleOffset.Y + 31));
+    var hit = a1.Parent.GetChildAtPoint(sink);
+    var hadA1Sink = a1.SinkEnabled;
+    MouseClick(hit, at: hit.PointToClient(a1.Parent.PointToScreen(sink)));
+    Assert.Equal(!hadA1Sink, a1.SinkEnabled);
+
     // Breaking the link would drop the A1 data: Cancel keeps it, Continue breaks it.
     var dataSet = AddDataSet(harness, "A1", 0, 10, 20);
     Answering(() => MouseClick(Named<Linkage>(topology, "p_a1")), Press("Cancel"));

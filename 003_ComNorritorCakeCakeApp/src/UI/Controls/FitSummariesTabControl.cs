@@ -39,6 +39,16 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
             {
                 fitSummariesDataGridView.AutoResizeColumns();
                 fitSummariesDataGridView.AutoResizeRows();
+                // Mono sizes each row to its text alone, leaving out the cells' padding and the 4
+                // pixels its text cells keep clear around the text, and it draws no line that does
+                // not fit whole, so there the rows get that room added.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    foreach (DataGridViewRow row in fitSummariesDataGridView.Rows)
+                    {
+                        row.Height += fitSummariesDataGridView.DefaultCellStyle.Padding.Vertical + 4;
+                    }
+                }
             };
         }
 

@@ -57,6 +57,17 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 
 			topologyChangeWillDeleteDataForm = new TopologyChangeWillDeleteDataForm();
 
+			// Mono/X11 gives a click to the topmost control's rectangle, whatever its Region, so
+			// there the compartments below the Parent go under the links, each inner one just over
+			// the diagonal link whose rectangle covers its sink.
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				foreach (Control control in new Control[] { a1display, b1_a2, b1display, c1_b2, c1display, d1_c2, a2display, b2_a3, b2display, c2_b3, c2display, d2_c3, a3display, b3_a4, b3display, c3_b4, c3display, d3_c4, d1display, d2display, d3display, a4display, b4display, c4display, d4display })
+				{
+					control.SendToBack();
+				}
+			}
+
 			ToggleAutoScroll();
 		}
 

@@ -1328,8 +1328,10 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             bindings.DataPanelBindings.BecameDirty += Binding_BecameDirty;
             bindings.StudyOptionsBindings.BecameDirty += Binding_BecameDirty;
             ModelParamBinding.ParameterBecameDirty += Binding_BecameDirty;
-            fitSummariesTabControl.FitSummaryBindings = bindings.FitSummariesPanelBindings;
+            // The grid is rebound before the control's own handler checks the ticks for the
+            // export buttons, so that check sees the new rows.
             AddFitSummaryTablePropertyChangedListener();
+            fitSummariesTabControl.FitSummaryBindings = bindings.FitSummariesPanelBindings;
             fitSummariesTabControl.FitSummariesDataGridView.CellClick += FitSummariesDataGridView_CellClick;
             bindings.DataPanelBindings.PropertyChanged += DataPanelBindings_PropertyChanged;
             this.FollowPropertyChanged();

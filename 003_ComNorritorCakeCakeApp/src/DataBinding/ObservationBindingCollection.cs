@@ -266,7 +266,7 @@ public sealed class ObservationBindingCollection : IList<ObservationBinding>, IB
         Console.WriteLine("AddNew");
         // Mono's grid asks for a new row again while it moves the current cell onto the row it has
         // just added, so a pending new row is handed back instead of adding a second one.
-        if (Count > 0 && !this[Count - 1].Permanent)
+        if (Type.GetType("Mono.Runtime") != null && Count > 0 && !this[Count - 1].Permanent)
             return this[Count - 1];
         var obs = new ObservationBinding();
         if (model.StudyOptions.StudyMode == StudyMode.WaterSediment)

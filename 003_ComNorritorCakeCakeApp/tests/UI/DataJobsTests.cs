@@ -30,8 +30,24 @@ public class DataJobsTests
 
   private static DataGridView Grid(TabPage page) => Descendants(page).OfType<DataGridView>().Single();
 
-  private static void Key(Control control, Keys keys) =>
-    typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(control, [new KeyEventArgs(keys)]);
+  // A key press as Mono's X11 driver and Application.Run deliver one: the modifiers held in the
+  // driver's keyboard state, WM_KEYDOWN preprocessed by the control (command and dialog keys) and,
+  // unless that took it, posted to the control (Application.DoEvents skips the preprocessing).
+  private static void Key(Control control, Keys keys)
+  {
+    var forms = typeof(Control).Assembly;
+    var keyboard = forms.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic)!.GetValue(null);
+    var state = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(keyboard);
+    state[(int)Keys.ControlKey] = (byte)((keys & Keys.Control) != 0 ? 0x80 : 0);
+    state[(int)Keys.ShiftKey] = (byte)((keys & Keys.Shift) != 0 ? 0x80 : 0);
+    var keyDown = Enum.ToObject(forms.GetType("System.Windows.Forms.Msg"), 0x100);
+    var message = Message.Create(control.Handle, 0x100, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero);
+    if (!control.PreProcessMessage(ref message))
+      forms.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, [typeof(IntPtr), keyDown.GetType(), typeof(IntPtr), typeof(IntPtr)], null)!
+        .Invoke(null, [control.Handle, keyDown, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero]);
+    Application.DoEvents();
+    state[(int)Keys.ControlKey] = state[(int)Keys.ShiftKey] = 0;
+  }
 
   private static void Type(DataGridView grid, int column, int row, string text)
   {
@@ -56,7 +72,7 @@ public class DataJobsTests
   {
     Clipboard.SetText(text);
     grid.CurrentCell = grid[0, 0];
-    Key(grid, Keys.Control | Keys.V);
+    Answering(() => Key(grid, Keys.Control | Keys.V));
   }
 
   // Links the parent to A1 by clicking its arrow in the topology panel.
@@ -126,6 +142,21 @@ public class DataJobsTests
   }
 
   [Fact]
+  public void EscapeOnTheNewRowDropsTheTypedValue()
+  {
+    using var harness = OnDataTab(new MainFormHarness());
+    Click(harness.Form, "newDataSet");
+    var grid = Grid(harness.Get<CustomTabControl>("dataTabs").SelectedTab);
+    MouseClick(grid, grid[0, 0]);
+    Answering(() =>
+    {
+      Key(grid, Keys.D5);
+      Key(grid.EditingControl, Keys.Escape);
+    });
+    Assert.All(harness.Get<DataModel>("model").Data.Single().Data, o => Assert.NotEqual(5.0, o.Time));
+  }
+
+  [Fact]
   public void SwapColsSwapsTheColumnsOfTheSheet()
   {
     using var harness = OnDataTab(new MainFormHarness());
@@ -188,10 +219,13 @@ public class DataJobsTests
     var grid = Grid(harness.Get<CustomTabControl>("dataTabs").SelectedTab);
     Paste(grid, "0\t100\t5");
     Assert.Equal(5, sheet.Data[0].Concentrations["A1"]);
+    // A new data group rebinds the sheet with the current cell on its new row, adding no row.
+    MouseClick(grid, grid[0, 1]);
 
     // The first group takes every sheet; the second starts with an empty sheet of its own.
     Click(harness.Form, "newDataGroupButton");
     Assert.Equal("Group 1", model.DataGroupAssignments[sheet].DisplayName);
+    Assert.Equal(2, grid.RowCount);
     Answering(() => Click(harness.Form, "newDataGroupButton"), dialog =>
     {
       Named<CheckBox>(dialog, "emptyDataSetButton").Checked = true;

@@ -117,6 +117,12 @@ class DataTabPage: TabPage
         // switches it to ColumnHeaderSelect, which a grid with sortable columns would refuse.
         grid.SelectionMode =  DataGridViewSelectionMode.CellSelect ;
         grid.DataSource = null;
+        // Mono's grid, unbound with its current cell on the new row, adds a row through AddNew and
+        // keeps it with EndEdit, so that empty last row is dropped before the grid is bound again.
+        if (Type.GetType("Mono.Runtime") != null && Bindings.Data.Count > 0 && Bindings.Data[Bindings.Data.Count - 1].Source is var last && double.IsNaN(last.Time) && last.Concentrations.Values.All(double.IsNaN))
+        {
+            Bindings.Data.RemoveAt(Bindings.Data.Count - 1);
+        }
         grid.SelectionMode =  DataGridViewSelectionMode.CellSelect ;
         grid.DataSource = Bindings.Data;
     }
@@ -728,6 +734,28 @@ class DataTabPage: TabPage
             }
         }
         
+    }
+
+    /// <summary>
+    /// Mono's grid starts editing the current cell on the V of Ctrl+V (and the X of Ctrl+X) before
+    /// its KeyDown, so on Mono these keys go to Grid_KeyDown from here, ahead of the grid. Escape on
+    /// a new row fails in Mono's CancelEdit, so there the typed value becomes NaN (an empty cell)
+    /// and the grid is rebound, which drops the empty row.
+    /// </summary>
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+    {
+        if (Type.GetType("Mono.Runtime") != null && keyData == Keys.Escape && grid.IsCurrentCellInEditMode && grid.CurrentCell.RowIndex >= Bindings.Data.PermanentCount)
+        {
+            grid.EditingControl.Text = double.NaN.ToString();
+            UpdateData();
+            return true;
+        }
+        if (Type.GetType("Mono.Runtime") != null && !grid.IsCurrentCellInEditMode && (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Control | Keys.X)))
+        {
+            Grid_KeyDown(grid, new KeyEventArgs(keyData));
+            return true;
+        }
+        return base.ProcessCmdKey(ref msg, keyData);
     }
 
     private void Grid_DataBindingComplete(object? sender, DataGridViewBindingCompleteEventArgs e)

@@ -32,7 +32,8 @@ public class DataJobsTests
 
   // A key press as Mono's X11 driver and Application.Run deliver one: the modifiers held in the
   // driver's keyboard state, WM_KEYDOWN preprocessed by the control (command and dialog keys) and,
-  // unless that took it, posted to the control (Application.DoEvents skips the preprocessing).
+  // unless that took it, posted to the control (Application.DoEvents skips the preprocessing), then
+  // WM_KEYUP.
   private static void Key(Control control, Keys keys)
   {
     var forms = typeof(Control).Assembly;
@@ -46,6 +47,8 @@ public class DataJobsTests
       forms.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, [typeof(IntPtr), keyDown.GetType(), typeof(IntPtr), typeof(IntPtr)], null)!
         .Invoke(null, [control.Handle, keyDown, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero]);
     Application.DoEvents();
+    var keyUp = Message.Create(control.IsDisposed ? IntPtr.Zero : control.Handle, 0x101, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero);
+    if (!control.IsDisposed) control.GetType().GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic, null, [typeof(Message).MakeByRefType()], null)!.Invoke(control, [keyUp]);
     state[(int)Keys.ControlKey] = state[(int)Keys.ShiftKey] = 0;
   }
 
@@ -73,6 +76,7 @@ public class DataJobsTests
     Clipboard.SetText(text);
     grid.CurrentCell = grid[0, 0];
     Answering(() => Key(grid, Keys.Control | Keys.V));
+    Assert.False(grid.IsCurrentCellInEditMode);
   }
 
   // Links the parent to A1 by clicking its arrow in the topology panel.

@@ -758,6 +758,20 @@ class DataTabPage: TabPage
         return base.ProcessCmdKey(ref msg, keyData);
     }
 
+    /// <summary>
+    /// Mono's grid also starts editing on the key-up of Ctrl+V and Ctrl+X, so on Mono that key-up
+    /// is kept from it.
+    /// </summary>
+    protected override bool ProcessKeyPreview(ref Message m)
+    {
+        Keys keyData = (Keys)(int)m.WParam | ModifierKeys;
+        if (Type.GetType("Mono.Runtime") != null && m.Msg == 0x101 && !grid.IsCurrentCellInEditMode && (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Control | Keys.X)))
+        {
+            return true;
+        }
+        return base.ProcessKeyPreview(ref m);
+    }
+
     private void Grid_DataBindingComplete(object? sender, DataGridViewBindingCompleteEventArgs e)
     {
         

@@ -33,7 +33,7 @@ public class DataJobsTests
   // A key press as Mono's X11 driver and Application.Run deliver one: the modifiers held in the
   // driver's keyboard state, WM_KEYDOWN preprocessed by the control (command and dialog keys) and,
   // unless that took it, posted to the control (Application.DoEvents skips the preprocessing), then
-  // WM_KEYUP.
+  // WM_KEYUP after the modifiers are let go, as Mono's clipboard can order them.
   private static void Key(Control control, Keys keys)
   {
     var forms = typeof(Control).Assembly;
@@ -47,9 +47,9 @@ public class DataJobsTests
       forms.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, [typeof(IntPtr), keyDown.GetType(), typeof(IntPtr), typeof(IntPtr)], null)!
         .Invoke(null, [control.Handle, keyDown, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero]);
     Application.DoEvents();
+    state[(int)Keys.ControlKey] = state[(int)Keys.ShiftKey] = 0;
     var keyUp = Message.Create(control.IsDisposed ? IntPtr.Zero : control.Handle, 0x101, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero);
     if (!control.IsDisposed) control.GetType().GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic, null, [typeof(Message).MakeByRefType()], null)!.Invoke(control, [keyUp]);
-    state[(int)Keys.ControlKey] = state[(int)Keys.ShiftKey] = 0;
   }
 
   private static void Type(DataGridView grid, int column, int row, string text)
@@ -125,7 +125,8 @@ public class DataJobsTests
     var tabs = harness.Get<CustomTabControl>("dataTabs");
     Click(harness.Form, "newDataSet");
     var dataSet = harness.Get<DataModel>("model").Data.Last();
-    var grid = Grid(tabs.SelectedTab);
+    var sheet = tabs.SelectedTab;
+    var grid = Grid(sheet);
 
     // A paste into an empty sheet starts at its first row.
     Paste(grid, "7\t50\n0\t100\n14\t10");
@@ -133,6 +134,19 @@ public class DataJobsTests
 
     Type(grid, 1, 1, "42");
     Assert.Equal(42, dataSet.Data[1].Concentrations["Parent"]);
+
+    // Ctrl+C copies the selected block, which pastes into a new sheet as the same rows.
+    grid.ClearSelection();
+    grid[0, 1].Selected = grid[1, 1].Selected = grid[0, 2].Selected = grid[1, 2].Selected = true;
+    Key(grid, Keys.Control | Keys.C);
+    Assert.False(grid.IsCurrentCellInEditMode);
+    Assert.Equal("0\t42\n14\t10", Clipboard.GetText().Replace("\r\n", "\n").Trim());
+    Click(harness.Form, "newDataSet");
+    var copyGrid = Grid(tabs.SelectedTab);
+    copyGrid.CurrentCell = copyGrid[0, 0];
+    Answering(() => Key(copyGrid, Keys.Control | Keys.V));
+    Assert.Equal([(0.0, 42.0), (14.0, 10.0)], harness.Get<DataModel>("model").Data.Last().Data.Take(2).Select(o => (o.Time, o.Concentrations["Parent"])));
+    tabs.SelectedTab = sheet;
 
     grid.ClearSelection();
     grid[1, 0].Selected = true;

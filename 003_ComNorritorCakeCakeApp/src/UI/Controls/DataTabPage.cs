@@ -738,7 +738,8 @@ class DataTabPage: TabPage
 
     /// <summary>
     /// Mono's grid starts editing the current cell on the V of Ctrl+V (and the X of Ctrl+X) before
-    /// its KeyDown, so on Mono these keys go to Grid_KeyDown from here, ahead of the grid. Escape on
+    /// its KeyDown, so on Mono these keys go to Grid_KeyDown from here, ahead of the grid, and Ctrl+C
+    /// copies the selected cells from here, as Windows' grid does itself. Escape on
     /// a new row fails in Mono's CancelEdit, so there the typed value becomes NaN (an empty cell)
     /// and the grid is rebound, which drops the empty row.
     /// </summary>
@@ -752,21 +753,32 @@ class DataTabPage: TabPage
         }
         if (Type.GetType("Mono.Runtime") != null && !grid.IsCurrentCellInEditMode && (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Control | Keys.X)))
         {
+            monoShortcutKey = keyData & Keys.KeyCode;
             Grid_KeyDown(grid, new KeyEventArgs(keyData));
+            return true;
+        }
+        if (Type.GetType("Mono.Runtime") != null && !grid.IsCurrentCellInEditMode && keyData == (Keys.Control | Keys.C))
+        {
+            monoShortcutKey = Keys.C;
+            if (grid.GetClipboardContent() is DataObject d)
+            {
+                Clipboard.SetDataObject(d);
+            }
             return true;
         }
         return base.ProcessCmdKey(ref msg, keyData);
     }
 
     /// <summary>
-    /// Mono's grid also starts editing on the key-up of Ctrl+V and Ctrl+X, so on Mono that key-up
-    /// is kept from it.
+    /// Mono's grid also starts editing on the key-up of Ctrl+V, Ctrl+X and Ctrl+C, so on Mono that key-up
+    /// is kept from it. Mono's clipboard can handle the key-up of Ctrl first, so the key is the one
+    /// ProcessCmdKey took, not one read with the modifiers held now.
     /// </summary>
     protected override bool ProcessKeyPreview(ref Message m)
     {
-        Keys keyData = (Keys)(int)m.WParam | ModifierKeys;
-        if (Type.GetType("Mono.Runtime") != null && m.Msg == 0x101 && !grid.IsCurrentCellInEditMode && (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Control | Keys.X)))
+        if (Type.GetType("Mono.Runtime") != null && m.Msg == 0x101 && (Keys)(int)m.WParam == monoShortcutKey)
         {
+            monoShortcutKey = Keys.None;
             return true;
         }
         return base.ProcessKeyPreview(ref m);
@@ -808,4 +820,6 @@ class DataTabPage: TabPage
     }
     
     private readonly RescalingDataGridView grid;
+    // The key of the Ctrl+V, Ctrl+X or Ctrl+C that ProcessCmdKey took on Mono, until its key-up.
+    private Keys monoShortcutKey;
 }

@@ -17,7 +17,7 @@ public class RestartTask : AsyncFrostingTask<DeployContext>
             retry++;
             if (state == ServiceState.Running)
             {
-                await context.GetServiceAbstraction().RestartService(serviceName);
+                await context.GetServiceAbstraction().StopService(serviceName);
             }
             System.Threading.Thread.Sleep(500 * retry);
 

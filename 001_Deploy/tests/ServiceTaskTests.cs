@@ -58,6 +58,13 @@ namespace Deploy.Tests
                 Assert.Contains("Service is running, invoke restart", DeployRunner.Run("--target=Restart2", v2));
                 Assert.NotEqual(pid, File.ReadAllText(Path.Combine(DeployRunner.TempRoot, "state", "prod_TestSvc_2.0.0.service.pid")));
                 Assert.StartsWith("Status: Running", Status(v2));
+
+                // Restart of a running service stops it once and starts it again.
+                pid = File.ReadAllText(Path.Combine(DeployRunner.TempRoot, "state", "prod_TestSvc_2.0.0.service.pid"));
+                var restartLog = DeployRunner.Run("--target=Restart", v2);
+                Assert.Single(Regex.Matches(restartLog, "stopping|restarting"));
+                Assert.NotEqual(pid, File.ReadAllText(Path.Combine(DeployRunner.TempRoot, "state", "prod_TestSvc_2.0.0.service.pid")));
+                Assert.StartsWith("Status: Running", Status(v2));
             }
             finally
             {

@@ -28,8 +28,9 @@ namespace Telbezo.Deploy.Abstractions
         }
 
         /// <summary>
-        /// The service control manager has no restart: the service is asked to stop, and the
-        /// caller (RestartTask) waits for Stopped and starts it again.
+        /// The service control manager has no restart: the service is only asked to stop. On
+        /// Windows, Restart and Restart2 go through RestartTask, which waits for Stopped and
+        /// starts it again.
         /// </summary>
         public override async Task RestartService(string serviceName)
         {

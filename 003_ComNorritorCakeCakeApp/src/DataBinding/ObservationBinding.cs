@@ -94,7 +94,7 @@ public class ObservationBinding : CustomTypeDescriptor, IEditableObject, INotify
             double value;
             // The column title is mapped back to the compartment name used as the concentrations
             // key.
-            string rn = GetRealName(name, cmp.model.DefaultTopology);
+            string rn = GetRealName(name, cmp.host.CurrentTopology != null ? cmp.host.CurrentTopology : cmp.model.DefaultTopology);
             if (rn == "Time")
             {
                 value = cmp.Source.Time;
@@ -114,7 +114,7 @@ public class ObservationBinding : CustomTypeDescriptor, IEditableObject, INotify
         public override void SetValue(object component, object value)
         {
             var cmp = (ObservationBinding)component;
-            var rn = GetRealName(name, cmp.model!.DefaultTopology);
+            var rn = GetRealName(name, cmp.host.CurrentTopology != null ? cmp.host.CurrentTopology : cmp.model!.DefaultTopology);
             // Anything that is not a double, such as a cleared cell, is stored as NaN.
             var v = value is double ? (double)value : double.NaN;
             if (rn == "Time")

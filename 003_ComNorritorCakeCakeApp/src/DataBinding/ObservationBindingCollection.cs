@@ -73,9 +73,9 @@ public sealed class ObservationBindingCollection : IList<ObservationBinding>, IB
     public bool IsFixedSize => false;
 
     /// <summary>
-    /// Enumerates dictionary order, which may differ from the source order used by the indexer.
+    /// Enumerates in source order, the same order used by the indexer.
     /// </summary>
-    public IEnumerator<ObservationBinding> GetEnumerator() => mirror.Values.GetEnumerator();
+    public IEnumerator<ObservationBinding> GetEnumerator() => source.Select(o => mirror[o]).GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
@@ -104,9 +104,16 @@ public sealed class ObservationBindingCollection : IList<ObservationBinding>, IB
     {
         get => mirror[source[index]];
         set {
+            var old = source[index];
+            if (mirror.TryGetValue(old, out var oldBind))
+            {
+                oldBind.PropertyChanged -= BindingPropertyChangedHandler;
+                mirror.Remove(old);
+            }
             source[index] = value.Source;
-            // The replaced observation's mirror entry is left in place alongside the new one.
+            // The replaced observation's mirror entry is removed before the new one is stored.
             mirror[value.Source] = value;
+            value.PropertyChanged += BindingPropertyChangedHandler;
         }
     }
 
@@ -147,7 +154,7 @@ public sealed class ObservationBindingCollection : IList<ObservationBinding>, IB
 
     int IList.IndexOf(object o) => IndexOf((ObservationBinding)o);
 
-    public void CopyTo(ObservationBinding[] target, int index) => mirror.Values.CopyTo(target, index);
+    public void CopyTo(ObservationBinding[] target, int index) => source.Select(o => mirror[o]).ToArray().CopyTo(target, index);
 
     void ICollection.CopyTo(Array target, int index) => CopyTo((ObservationBinding[])target, index);
 
@@ -166,6 +173,7 @@ public sealed class ObservationBindingCollection : IList<ObservationBinding>, IB
             }
             mirror.Clear();
         }
+        InvokeListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
     }
 
     public void Add(ObservationBinding obs)

@@ -150,7 +150,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
             AvailableFits
                 .Where(fitName =>
                     !source.CompletedFits.Any(completedFitSequence =>
-                        completedFitSequence.DisplayName == fitName &&
+                        GetFitNamesFromSequence(completedFitSequence).Contains(fitName) &&
                         (completedFitSequence.Steps.Any(z => z.DataResults.ContainsKey(Title)) ||
                         completedFitSequence.Steps.Any(z => z.DataResults.ContainsKey($"{Title}_W")) &&
                         completedFitSequence.Steps.Any(z => z.DataResults.ContainsKey($"{Title}_S")))

@@ -230,11 +230,12 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 if (bindings.SelectedWSSubcompartmentIndices.Any())
                 {
                     List<string> wsSubcompartmentNames = new List<string>();
+                    string compartmentName = (bindings.SelectedObject as CompartmentDisplayPropertyProvider)?.Key;
                     // The leading space lets the name concatenate with the data set name, forming
                     // keys like "A Parent_W" that match the keys in GetPlotColorMap.
-                    wsSubcompartmentNames.Add(" Parent_W");
-                    wsSubcompartmentNames.Add(" Parent_S");
-                    wsSubcompartmentNames.Add(" Parent_Total");
+                    wsSubcompartmentNames.Add($" {compartmentName}_W");
+                    wsSubcompartmentNames.Add($" {compartmentName}_S");
+                    wsSubcompartmentNames.Add($" {compartmentName}_Total");
 
                     int sourceIndex = bindings.SelectedWSSubcompartmentIndices.ElementAt(i - (numberOfWSSubpointsPerDataset * datasetIndex));
                     wsSubpoint = wsSubcompartmentNames[sourceIndex];
@@ -279,6 +280,10 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
             {
                 
                 FitResults fitResults = folderNamePair.Value;
+                if (fitResults == null)
+                {
+                    continue;
+                }
                 string folderName = folderNamePair.Key;
 
                 List<PointD> selectedFit = fitResults.GetFit(compartmentName);
@@ -290,8 +295,7 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
 
                 fitSeries.ChartType = ChartType.Line;
                 // In water-sediment mode the color key is the data set plus compartment name, such
-                // as "A Parent_W". This only matches the map when the compartment is named Parent;
-                // otherwise the lookup throws KeyNotFoundException.
+                // as "A Parent_W", matching the keys built for the selected compartment.
                 string fitIndex = Model.StudyOptions.StudyMode == StudyMode.Default ?
                     uniqueFitIdentifier.DataSet :
                     uniqueFitIdentifier.DataSet+" "+compartmentName;
@@ -331,13 +335,14 @@ namespace Com.Norritor.Cake.CakeApp.DataBinding
                 .Select(x => bindings.AvailableDataSets.ElementAt(x)).ToList();
             if (this.Model.StudyOptions.StudyMode == StudyMode.WaterSediment)
             {
+                string compartmentName = (bindings.SelectedObject as CompartmentDisplayPropertyProvider)?.Key;
                 List<string> wsDataList = new List<string>();
                 foreach (string data in dataList)
                 {
                     wsDataList.Add(data);
-                    wsDataList.Add($"{data} Parent_W");
-                    wsDataList.Add($"{data} Parent_S");
-                    wsDataList.Add($"{data} Parent_Total");
+                    wsDataList.Add($"{data} {compartmentName}_W");
+                    wsDataList.Add($"{data} {compartmentName}_S");
+                    wsDataList.Add($"{data} {compartmentName}_Total");
                 }
                 return wsDataList.ToDictionary(x => x, x => WSPlotColors[wsDataList.IndexOf(x)]);
             }

@@ -49,7 +49,14 @@ namespace Com.Norritor.Cake.CakeApp.Execution
                     throw new InvalidOperationException("Cannot change compartments while a fit is running.");
                 }
 
-                sfoCompartment = value;
+                if (value.HasMetabolites)
+                {
+                    throw new ArgumentException("EPA combined fitting sequence does not allow metabolites.");
+                }
+
+                sfoCompartment = new(value);
+                sfoCompartment.Model.Clear();
+                SetEpaInitialValues();
                 ConstructFitSequence();
             }
         }
@@ -64,7 +71,14 @@ namespace Com.Norritor.Cake.CakeApp.Execution
                     throw new InvalidOperationException("Cannot change compartments while a fit is running.");
                 }
 
-                dfopCompartment = value;
+                if (value.HasMetabolites)
+                {
+                    throw new ArgumentException("EPA combined fitting sequence does not allow metabolites.");
+                }
+
+                dfopCompartment = new(value);
+                dfopCompartment.Model.Clear();
+                SetEpaInitialValues();
                 ConstructFitSequence();
             }
         }
@@ -79,7 +93,14 @@ namespace Com.Norritor.Cake.CakeApp.Execution
                     throw new InvalidOperationException("Cannot change compartments while a fit is running.");
                 }
 
-                ioreCompartment = value;
+                if (value.HasMetabolites)
+                {
+                    throw new ArgumentException("EPA combined fitting sequence does not allow metabolites.");
+                }
+
+                ioreCompartment = new(value);
+                ioreCompartment.Model.Clear();
+                SetEpaInitialValues();
                 ConstructFitSequence();
             }
         }

@@ -13,7 +13,7 @@ namespace Com.Norritor.Cake.CakeApp.Execution
         public bool Equals(FitResults x, FitResults y)
         {
             // Exactly one side lacking data means unequal; both lacking data falls through and
-            // dereferences OriginalData.Name.
+            // compares name and seed only.
             if ((x.OriginalData == null && y.OriginalData != null) ||
                 (y.OriginalData == null && x.OriginalData != null))
             {
@@ -21,9 +21,9 @@ namespace Com.Norritor.Cake.CakeApp.Execution
             }
 
             return x.Name.Equals(y.Name, StringComparison.InvariantCulture) &&
-                x.OriginalData.Name.Equals(y.OriginalData.Name, StringComparison.InvariantCulture) &&
+                (x.OriginalData == null || x.OriginalData.Name.Equals(y.OriginalData.Name, StringComparison.InvariantCulture)) &&
                 x.MCMCSeed == y.MCMCSeed &&
-                x.OriginalData.Equals(y.OriginalData);
+                (x.OriginalData == null || x.OriginalData.Equals(y.OriginalData));
         }
 
         public int GetHashCode(FitResults fitResults)
@@ -33,9 +33,9 @@ namespace Com.Norritor.Cake.CakeApp.Execution
             {
                 int hashCode = 17;
                 hashCode = (hashCode * 23) + fitResults.Name.GetHashCode();
-                hashCode = (hashCode * 23) + fitResults.OriginalData.Name.GetHashCode();
+                hashCode = (hashCode * 23) + (fitResults.OriginalData == null ? 0 : fitResults.OriginalData.Name.GetHashCode());
                 hashCode = (hashCode * 23) + fitResults.MCMCSeed.GetHashCode();
-                hashCode = (hashCode * 23) + fitResults.OriginalData.GetHashCode();
+                hashCode = (hashCode * 23) + (fitResults.OriginalData == null ? 0 : fitResults.OriginalData.GetHashCode());
                 return hashCode;
             }
         }

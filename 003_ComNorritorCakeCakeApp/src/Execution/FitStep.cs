@@ -412,7 +412,8 @@ namespace Com.Norritor.Cake.CakeApp.Execution
                     .Select(x => x.Value);
 
                 var isFixedAndNotLast = root.FlowFractions
-                    .Where(x => x.Key != lastFlowFractionCompartment && x.Value.IsFixed)
+                    .Where(x => x.Key != lastFlowFractionCompartment && x.Value.IsFixed
+                        && !initials.ContainsKey("f_" + root.Name + "_to_" + x.Key.Name))
                     .Select(x => x.Value.InitialValue);
 
                 var sums = inInitialsThatAreNotLast.Concat(isFixedAndNotLast);

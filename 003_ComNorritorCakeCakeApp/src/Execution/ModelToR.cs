@@ -213,8 +213,7 @@ internal class ModelToR
     private string BuildStateIni(Compartment compartment, ParseParam parseParameterDelegate)
     {
         // An empty result from the delegate means the parameter is excluded, as the bound parsers
-        // do for fixed values. The compartment is then left out of the list and, for that step,
-        // not recorded.
+        // do for fixed values. The compartment is then left out of the list.
         string list = parseParameterDelegate(compartment.Model.M0);
 
         if (!string.IsNullOrEmpty(list))
@@ -231,8 +230,8 @@ internal class ModelToR
                 list = $"{compartment.Name}={list}" + ',';
             }
 
-            // Compartments are recorded only when they add an entry. A compartment with nothing
-            // written can therefore be visited again through another path.
+            // Compartments are also recorded below, before their metabolites are visited, even
+            // when nothing is written for them.
             RecordAddedCompartment(compartment);
         }
 
@@ -249,6 +248,7 @@ internal class ModelToR
         }
 
         // CanAddCompartment prevents infinite recursion on cyclic links between metabolites.
+        RecordAddedCompartment(compartment);
         if (compartment.HasMetabolites)
         {
             foreach (var m in compartment.Metabolites!)

@@ -132,12 +132,11 @@ namespace Com.Norritor.Cake.CakeApp.Execution
                 partition.partitionLeft.Concat(partition.partitionRight.Where(x => !partition.partitionLeft.Contains(x)));
 
             // Left predictions cover points at or before the crossing, while right predictions
-            // cover the whole right side. The two sequences can differ in length, and Zip then
-            // stops at the shorter one.
-            var allPredictedYValues = allObservationsSortedByX.Where(x => x.X <= candidateBreakPoint).Select(x =>
-                    Math.Exp(leftRegressionLine.Evaluate(x.X)))
-                .Concat(partition.partitionRight.Select(x =>
-                    Math.Exp(rightRegressionLine.Evaluate(x.X))));
+            // cover the points after it. Both sequences follow the same points in the same order.
+            var allPredictedYValues = allObservationsSortedByX.Select(x =>
+                    Math.Exp(x.X <= candidateBreakPoint
+                        ? leftRegressionLine.Evaluate(x.X)
+                        : rightRegressionLine.Evaluate(x.X)));
 
             var allRealYValues = allObservationsSortedByX.Select(x => Math.Exp(x.Y));
 

@@ -102,6 +102,7 @@ public class Compartment : IComparable<Compartment>, INotifyPropertyChanged, IDr
 		this.Name = root.Name;
 		this.ExportedName = root.ExportedName;
 		this.hasSink = root.HasSink;
+		this.hasPseudoSink = root.HasPseudoSink;
 		this.Model = new CompModel(root.Model);
 		// Registered before recursing so that a metabolite referring back to this compartment
 		// finds the copy instead of recursing without end.

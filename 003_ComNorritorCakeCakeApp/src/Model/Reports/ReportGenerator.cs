@@ -850,9 +850,8 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
          // Any compartment with a k1 or k2 DT50 switches the whole table to the four-column
          // overall/k1/k2 layout.
          bool containsMetabolites = results.DataResults.Any(x => !double.IsNaN(x.Value.Dt50K1) || !double.IsNaN(x.Value.Dt50K2));
-         // The DegT/DisT headers are used only when there are no k1/k2 values. Rows still append
-         // distribution values whenever this flag is set, so both flags must agree with the header
-         // layout.
+         // The DegT/DisT headers are used only when there are no k1/k2 values. Rows append
+         // distribution values only in that same case, so they agree with the header layout.
          bool containsDegAndDis = results.DataResults.Any(x => !double.IsNaN(x.Value.Dist50) || !double.IsNaN(x.Value.Dist90));
 
          headers.Add("Compartment");
@@ -902,8 +901,7 @@ namespace Com.Norritor.Cake.CakeApp.Model.Reports
                values.Add(double.IsNaN(re.Dt50K1) ? null : re.Dt50K1);
                values.Add(double.IsNaN(re.Dt50K2) ? null : re.Dt50K2);
             }
-
-            if (containsDegAndDis)
+            else if (containsDegAndDis)
             {
                values.Add(double.IsNaN(re.Dist50) ? null : re.Dist50);
                values.Add(double.IsNaN(re.Dist90) ? null : re.Dist90);

@@ -356,18 +356,28 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
             float scale = DeviceDpi / 96F;
             x -= MiddleOffset.X;
             y -= MiddleOffset.Y;
-            // Compared with squared distance. Scale is applied only once on the right-hand side,
-            // so at DPIs other than 96 the body radius tested is not scale * size / 2.
-            if (x * x + y * y <= scale * 0.25F * compartmentSizeUnscaled * compartmentSizeUnscaled)
+            // Compared with squared distance, so the body radius tested is scale * size / 2.
+            if (x * x + y * y <= scale * scale * 0.25F * compartmentSizeUnscaled * compartmentSizeUnscaled)
             {
                 return 0;
             }
             var newOffset = -1.0F;
-            // The sink test assumes a horizontal sink: on the right for Right and on the left for
-            // every other location, including Top and LowerRight.
+            var newOffsetY = 0.0F;
+            // The sink test places the sink centre where it is painted for each location.
             if (this.SinkLocation == SinkLocation.Right)
                 newOffset = 1;
+            else if (this.SinkLocation == SinkLocation.Top)
+            {
+                newOffset = 0;
+                newOffsetY = -1;
+            }
+            else if (this.SinkLocation == SinkLocation.LowerRight)
+            {
+                newOffset = Root2Over2;
+                newOffsetY = Root2Over2;
+            }
             x = x - (newOffset * sinkOffsetUnscaled * scale);
+            y = y - (newOffsetY * sinkOffsetUnscaled * scale);
             if (x * x + y * y <= 0.25 * Pow(scale * SinkSizeUnscaled, 2))
             {
                 return 1;

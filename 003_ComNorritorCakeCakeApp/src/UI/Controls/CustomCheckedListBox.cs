@@ -69,26 +69,29 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
             {
                 if (DisabledIndices.Contains(e.Index))
                 {
-                    CheckBoxRenderer.DrawCheckBox(g, new Point(padding, e.Bounds.Top + padding), GetItemChecked(e.Index) ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedDisabled : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedDisabled);
+                    CheckBoxRenderer.DrawCheckBox(g, new Point(e.Bounds.Left + padding, e.Bounds.Top + padding), GetItemChecked(e.Index) ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedDisabled : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedDisabled);
                 }
                 else
                 {
-                    CheckBoxRenderer.DrawCheckBox(g, new Point(padding, e.Bounds.Top + padding), GetItemChecked(e.Index) ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+                    CheckBoxRenderer.DrawCheckBox(g, new Point(e.Bounds.Left + padding, e.Bounds.Top + padding), GetItemChecked(e.Index) ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
                 }
                 // The text starts one row-height in, to leave the square for the check box.
-                g.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(DataMissingIndices.Contains(e.Index) ? Color.DarkGray : e.ForeColor), new Rectangle(e.Bounds.Height, e.Bounds.Top, e.Bounds.Width - e.Bounds.Height, e.Bounds.Height), StringFormat.GenericDefault);
+                using (var textBrush = new SolidBrush(DataMissingIndices.Contains(e.Index) ? Color.DarkGray : e.ForeColor))
+                {
+                    g.DrawString(Items[e.Index].ToString(), e.Font, textBrush, new Rectangle(e.Bounds.Left + e.Bounds.Height, e.Bounds.Top, e.Bounds.Width - e.Bounds.Height, e.Bounds.Height), StringFormat.GenericDefault);
+                }
             }
         }
 
         protected override void OnItemCheck(ItemCheckEventArgs ice)
         {
-            base.OnItemCheck(ice);
             if (DisabledIndices.Contains(ice.Index))
             {
                 // Replaces the new value with the current one, cancelling the change for a
                 // disabled index.
                 ice.NewValue = ice.CurrentValue;
             }
+            base.OnItemCheck(ice);
             Invalidate();
         }
 

@@ -45,10 +45,9 @@ class DataTabPage: TabPage
     }
 
     /// <summary>
-    /// Single matches by tab Text, which is bound to the data set Name, so it throws if no assigned
-    /// group, or more than one, has that name.
+    /// The assignment is looked up by the data set source, which is its key in the assignments.
     /// </summary>
-    public Color TabColor => Bindings.Model.DataGroupAssignments.ContainsKey(Bindings.Source) ? Bindings.Model.DataGroupAssignments.Single(x => x.Key.Name == Text).Value.ColorScheme.TableHighlightColor : SystemColors.Control;
+    public Color TabColor => Bindings.Model.DataGroupAssignments.ContainsKey(Bindings.Source) ? Bindings.Model.DataGroupAssignments[Bindings.Source].ColorScheme.TableHighlightColor : SystemColors.Control;
     
     private void ConfigureGridBindings()
     {

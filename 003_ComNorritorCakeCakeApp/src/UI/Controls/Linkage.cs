@@ -283,7 +283,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
 
         protected override void OnPaint(PaintEventArgs e) {
             base.OnPaint(e);
-            if (source is null) {
+            if (source is null || destination is null) {
                 return; // Not completeley initialized, so can't draw.
             }
             // A layout pass sets this flag so the geometry is recalculated once more at paint

@@ -352,7 +352,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             labelSedMassLong.Margin = new Padding(5, 0, 3, 0);
             labelSedMassLong.Name = "labelSedMassLong";
             labelSedMassLong.Size = new Size(188, 30);
-            labelSedMassLong.TabIndex = 6;
+            labelSedMassLong.TabIndex = 4;
             labelSedMassLong.Text = "&Sediment Mass (g)";
             labelSedMassLong.TextAlign = ContentAlignment.MiddleLeft;
             // 
@@ -364,7 +364,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             labelRatioLong.Margin = new Padding(5, 0, 3, 0);
             labelRatioLong.Name = "labelRatioLong";
             labelRatioLong.Size = new Size(188, 30);
-            labelRatioLong.TabIndex = 9;
+            labelRatioLong.TabIndex = 7;
             labelRatioLong.Text = "&Ratio";
             labelRatioLong.TextAlign = ContentAlignment.MiddleLeft;
             // 
@@ -376,7 +376,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             labelWaterColVolLong.Margin = new Padding(5, 0, 3, 0);
             labelWaterColVolLong.Name = "labelWaterColVolLong";
             labelWaterColVolLong.Size = new Size(188, 30);
-            labelWaterColVolLong.TabIndex = 12;
+            labelWaterColVolLong.TabIndex = 10;
             labelWaterColVolLong.Text = "&Water Column Volume (mL)";
             labelWaterColVolLong.TextAlign = ContentAlignment.MiddleLeft;
             // 
@@ -388,7 +388,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             labelPoreWaterVolLong.Margin = new Padding(5, 0, 3, 0);
             labelPoreWaterVolLong.Name = "labelPoreWaterVolLong";
             labelPoreWaterVolLong.Size = new Size(188, 30);
-            labelPoreWaterVolLong.TabIndex = 15;
+            labelPoreWaterVolLong.TabIndex = 13;
             labelPoreWaterVolLong.Text = "&Pore Water Volume (mL)";
             labelPoreWaterVolLong.TextAlign = ContentAlignment.MiddleLeft;
             // 
@@ -400,7 +400,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             labelOrganicCarbonPercentLong.Margin = new Padding(5, 0, 3, 0);
             labelOrganicCarbonPercentLong.Name = "labelOrganicCarbonPercentLong";
             labelOrganicCarbonPercentLong.Size = new Size(188, 30);
-            labelOrganicCarbonPercentLong.TabIndex = 18;
+            labelOrganicCarbonPercentLong.TabIndex = 16;
             labelOrganicCarbonPercentLong.Text = "&Organic Carbon %";
             labelOrganicCarbonPercentLong.TextAlign = ContentAlignment.MiddleLeft;
             // 
@@ -412,7 +412,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls {
             labelKocCELong.Margin = new Padding(5, 0, 3, 0);
             labelKocCELong.Name = "labelKocCELong";
             labelKocCELong.Size = new Size(188, 30);
-            labelKocCELong.TabIndex = 21;
+            labelKocCELong.TabIndex = 19;
             labelKocCELong.Text = "Sorp&tion Coefficient (mL/g)";
             labelKocCELong.TextAlign = ContentAlignment.MiddleLeft;
             // 

@@ -102,8 +102,8 @@ namespace Com.Norritor.Cake.CakeApp.UI
         Directory.CreateDirectory(directory);
       using (var writer = new StreamWriter(Filename))
       {
-        writer.WriteLine("Left=" + left);
-        writer.WriteLine("Top=" + top);
+        writer.WriteLine("Left=" + left?.ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine("Top=" + top?.ToString(CultureInfo.InvariantCulture));
         writer.WriteLine("Width=" + width);
         writer.WriteLine("Height=" + height);
       }

@@ -58,15 +58,15 @@ public class AdvancedNaftaSpreadsheetForm : Form
 
     private static bool IsSuitableFitSequence(CompletedFitSequence completedFitSequence)
     {
-        return completedFitSequence.Steps.Count == 1;
+        return completedFitSequence.Steps.Count == 1 && completedFitSequence.Steps.Single().DataResults.Count() == 1;
     }
 
 
     private static bool HaveSameData(CompletedFitSequence x, CompletedFitSequence y)
     {
         // Single() throws unless the fit has exactly one step and that step has exactly one data
-        // result; callers only pass fits that passed IsSuitableFitSequence, which checks the step
-        // count but not the data result count.
+        // result; callers only pass fits that passed IsSuitableFitSequence, which checks both the
+        // step count and the data result count.
         var xDataResults = x.Steps.Single().DataResults.Single().Value;
         var yDataResults = y.Steps.Single().DataResults.Single().Value;
 

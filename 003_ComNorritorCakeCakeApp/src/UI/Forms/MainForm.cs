@@ -560,7 +560,7 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
 
             // This handler can fire during construction, before Initialise has created the
             // bindings. Those early calls skip the refresh.
-            if (bindings.PropertyPanelBindings != null)
+            if (bindings?.PropertyPanelBindings != null)
             {
                 bindings.DataPanelBindings.UpdateAll();
                 bindings.PropertyPanelBindings.UpdateAll();
@@ -763,12 +763,12 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
         }
 
         /// <summary>
-        /// Raised on R's process thread. Expected exits and controller restarts are ignored. Other
-        /// exits are handed to the UI thread. A call already on the UI thread does nothing.
+        /// Raised on R's process thread. Expected exits, exits of a controller that Reconnect has
+        /// replaced and controller restarts are ignored. Other exits are handed to the UI thread. A call already on the UI thread does nothing.
         /// </summary>
         private void RController_ProcessExited(object sender, EventArgs e)
         {
-            if (InvokeRequired && !expectingRExit && !rController.Restarting)
+            if (InvokeRequired && sender == rController && !expectingRExit && !rController.Restarting)
             {
                 Invoke(new EventHandler(RController_ProcessExited_Sync), sender, e);
             }
@@ -824,7 +824,10 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
                 rController.Stop();
             }
 
+            // Cleared only once the new controller is in place, so that the old R's exit, which
+            // may come at any time, is never taken for a crash.
             InitialiseR();
+            expectingRExit = false;
         }
 
         private void SaveToolStripMenuItem_Click(object sender, EventArgs e)

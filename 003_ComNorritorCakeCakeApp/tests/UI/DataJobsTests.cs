@@ -247,6 +247,10 @@ public class DataJobsTests
     Answering(() => Click(harness.Form, "newDataGroupButton"), dialog =>
     {
       Named<CheckBox>(dialog, "emptyDataSetButton").Checked = true;
+      // Ticking a sheet clears the empty sheet box and keeps Create on.
+      Named<CheckedListBox>(dialog, "dataSetSelector").SetItemChecked(0, true);
+      Assert.True(Named<Button>(dialog, "createDataGroupButton").Enabled);
+      Named<CheckBox>(dialog, "emptyDataSetButton").Checked = true;
       return Press("Create")(dialog);
     });
     Assert.Equal(["Group 1", "Group 2"], model.DataGroups.Select(g => g.DisplayName));

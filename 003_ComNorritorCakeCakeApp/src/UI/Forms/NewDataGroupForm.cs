@@ -52,8 +52,11 @@ public partial class NewDataGroupForm : Form
 	private void EmptyDataSetButton_CheckedChanged(object sender, EventArgs e)
 	{
 		bool emptyDataSetChecked = emptyDataSetButton.Checked;
-		foreach (int i in dataSetSelector.CheckedIndices) {
-			dataSetSelector.SetItemCheckState(i, CheckState.Unchecked);
+		// The checked indices are copied first, as Mono's collection changes with each uncheck.
+		if (emptyDataSetChecked) {
+			foreach (int i in CheckedDataSetIndices.ToList()) {
+				dataSetSelector.SetItemCheckState(i, CheckState.Unchecked);
+			}
 		}
 		// Unchecking items raises ItemCheck, which clears this box while any item is still
 		// checked, so the user's choice is put back here.

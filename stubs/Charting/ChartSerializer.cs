@@ -1,6 +1,6 @@
 // Stand-in for the chart serializer of System.Windows.Forms.DataVisualization.Charting. Written from
 // PropertiesChartExportForm's use (Save to a stream, then Load from that same stream into a new chart, as a deep
-// copy): writes the chart's state as XML and reads it back, rewinding a seekable stream first.
+// copy): writes the chart's state as XML and reads it back from the stream's current position.
 
 using System.Drawing;
 using System.Globalization;
@@ -84,10 +84,6 @@ public class ChartSerializer
     /// <summary>Replaces the chart's contents with those saved in the stream.</summary>
     public void Load(Stream stream)
     {
-        if (stream.CanSeek)
-        {
-            stream.Position = 0;
-        }
         XElement root = XDocument.Load(stream).Root ?? throw new InvalidDataException("No chart in the stream.");
         chart.BeginInit();
         try

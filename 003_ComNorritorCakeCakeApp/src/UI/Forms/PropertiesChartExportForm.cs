@@ -96,7 +96,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
             MemoryStream stream = new();
             Chart.Serializer.Save(stream);
 
-            // The stream is read right after Save with no reset to position 0.
+            // The stream is rewound to position 0 right after Save so Load reads it from the start.
+            stream.Position = 0;
             Chart outputChart = new();
             outputChart.Serializer.Load(stream);
             stream.Dispose();

@@ -17,8 +17,8 @@ public static class LogExporter
   {
     var logs = Program.LogWriter.GetCurrentLogs();
 
-    // Written as UTF-16 with no byte order mark, whatever Encoding LogWriter reports.
-    byte[] bytes = Encoding.Unicode.GetBytes(logs);
+    // Written as UTF-8, matching the Encoding LogWriter reports.
+    byte[] bytes = Encoding.UTF8.GetBytes(logs);
 
     using FileStream fileStream = new(fileName, FileMode.Create, FileAccess.Write, FileShare.None, 4096, useAsync: true);
     await fileStream.WriteAsync(bytes).ConfigureAwait(false);

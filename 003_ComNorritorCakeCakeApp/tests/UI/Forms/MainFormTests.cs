@@ -200,7 +200,7 @@ public class MainFormTests
     var export = Path.Combine(folder, "logs.txt");
     Answering(() => harness.Click("exportLogsToolStripMenuItem"), ChooseFile(export));
     SpinWait.SpinUntil(() => File.Exists(export) && new FileInfo(export).Length > 0, TimeSpan.FromSeconds(10));
-    Assert.True(File.ReadAllText(export, Encoding.Unicode).Contains("while it is open"));
+    Assert.True(File.ReadAllText(export, Encoding.UTF8).Contains("while it is open"));
   }
 
   [Fact]

@@ -764,7 +764,8 @@ namespace Com.Norritor.Cake.CakeApp.UI.Forms
 
         /// <summary>
         /// Raised on R's process thread. Expected exits, exits of a controller that Reconnect has
-        /// replaced and controller restarts are ignored. Other exits are handed to the UI thread. A call already on the UI thread does nothing.
+        /// replaced and controller restarts are ignored. Other exits are handed to the UI thread.
+        /// A call already on the UI thread does nothing.
         /// </summary>
         private void RController_ProcessExited(object sender, EventArgs e)
         {

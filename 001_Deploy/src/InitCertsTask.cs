@@ -22,7 +22,6 @@ public class InitCertsTask : AsyncFrostingTask<DeployContext>
 
         using var handler = new HttpClientHandler();
         handler.ClientCertificateOptions = ClientCertificateOption.Manual;
-        handler.ServerCertificateCustomValidationCallback = (httpRequestMessage, cert, certChain, policyErrors) => true;
         using var httpClient = new HttpClient(handler);
 
         var root = await getcert(new Uri(new Uri(server), "certs/root"));

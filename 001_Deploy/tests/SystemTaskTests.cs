@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Xunit;
@@ -52,6 +53,31 @@ namespace Deploy.Tests
                 }
             });
 
+            // A TLS server whose own certificate nobody trusts serves that certificate.
+            var untrusted = MakeCert("Deploy Test Untrusted " + Guid.NewGuid().ToString("N")[..8]);
+            var tls = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            tls.Start();
+            _ = Task.Run(async () =>
+            {
+                while (true)
+                {
+                    using var client = await tls.AcceptTcpClientAsync();
+                    using var stream = new SslStream(client.GetStream());
+                    try
+                    {
+                        await stream.AuthenticateAsServerAsync(untrusted);
+                        var request = new byte[4096];
+                        await stream.ReadAsync(request);
+                        var body = new string(PemEncoding.Write("CERTIFICATE", untrusted.RawData));
+                        await stream.WriteAsync(System.Text.Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n{body}"));
+                    }
+                    catch (Exception)
+                    {
+                        // The client refused the certificate.
+                    }
+                }
+            });
+
             // sudo is a recorder here, so the system trust store is not rebuilt.
             var bin = Path.Combine(DeployRunner.TempRoot, "certbin");
             var calls = Path.Combine(bin, "calls.txt");
@@ -60,18 +86,25 @@ namespace Deploy.Tests
             DeployRunner.PrependPath(bin);
             const string dir = "/usr/local/share/ca-certificates/motile/";
             var dirExisted = Directory.Exists(dir);
-            var files = new[] { root, ca }.Select(x => Path.Combine(dir, x.GetNameInfo(X509NameType.SimpleName, false).Replace(" ", "_") + ".crt")).ToArray();
+            var files = new[] { root, ca, untrusted }.Select(x => Path.Combine(dir, x.GetNameInfo(X509NameType.SimpleName, false).Replace(" ", "_") + ".crt")).ToArray();
             try
             {
                 DeployRunner.Run("--target=InitCerts", $"--server=http://127.0.0.1:{port}/");
                 Assert.Equal(root.Thumbprint, X509Certificate2.CreateFromPem(File.ReadAllText(files[0])).Thumbprint);
                 Assert.Equal(ca.Thumbprint, X509Certificate2.CreateFromPem(File.ReadAllText(files[1])).Thumbprint);
                 Assert.Equal(["update-ca-certificates -f", "update-ca-certificates -f"], File.ReadAllLines(calls));
+
+                // Over HTTPS the server's certificate must be trusted before its certificates are.
+                var log = DeployRunner.Run("--target=InitCerts", $"--server=https://127.0.0.1:{((IPEndPoint)tls.LocalEndpoint).Port}/");
+                Assert.Contains("[ERR]", log);
+                Assert.False(File.Exists(files[2]));
+                Assert.Equal(2, File.ReadAllLines(calls).Length);
             }
             finally
             {
                 Environment.SetEnvironmentVariable("PATH", path);
                 listener.Stop();
+                tls.Stop();
                 foreach (var file in files)
                 {
                     File.Delete(file);

@@ -173,8 +173,7 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
                     // The same derivation as in the statistics columns: alpha_Parent_W =
                     // alpha_Parent_S * Beta. Its key is added before alpha_Parent_S, so the water
-                    // value is listed first here, while in GetParameterValuesFromDictionary the
-                    // sediment value comes first.
+                    // value is listed first, here as in GetParameterValuesFromDictionary.
                     sfoModAlphaFitted.Add("alpha_Parent_W", FormatNumberAsString(GetParameterValue(parameterName: "alpha_Parent_S", fittedParameterName: "alpha_Parent_S", fitResults: fitResults) * fitResults.SystemParameters.Beta, MissingValueType.NotDetermined));
                     sfoModAlphaFitted.Add("alpha_Parent_S", FormatNumberAsString(GetParameterValue(parameterName: "alpha_Parent_S", fittedParameterName: "alpha_Parent_S", fitResults: fitResults), MissingValueType.NotDetermined));
 
@@ -311,13 +310,14 @@ namespace Com.Norritor.Cake.CakeApp.Model
 
                     string alphaWChar;
                     // The water-side alpha is derived rather than fitted: alpha_Parent_S scaled by
-                    // the system Beta, for example 0.02 * 5 = 0.1. A missing alpha_Parent_S
-                    // becomes NaN, so the product is formatted as a missing value.
+                    // the system Beta, for example 0.02 * 5 = 0.1, so its confidence bounds scale
+                    // by Beta too and its p-value is that of alpha_Parent_S. A missing
+                    // alpha_Parent_S becomes NaN, so the result is formatted as a missing value.
                     bool valueFound = dict.TryGetValue("alpha_Parent_S", out double result);
                     // The derived value takes its fixed status from alpha_Parent_S, because it has
-                    // no parameter of its own.
-                    alphaWChar = FormatNumberAsString((valueFound ? result : double.NaN) * fitResults.SystemParameters.Beta, ParameterWasFixed(fitResults, "alpha_Parent_S") ? MissingValueType.Fixed : MissingValueType.NotDetermined);
-                    sfoModAlpha.Add(alphaWChar);
+                    // no parameter of its own. It is listed first, as in GetFittedValues.
+                    alphaWChar = FormatNumberAsString((valueFound ? result : double.NaN) * (dict == fitResults.FittedTTests ? 1 : fitResults.SystemParameters.Beta), ParameterWasFixed(fitResults, "alpha_Parent_S") ? MissingValueType.Fixed : MissingValueType.NotDetermined);
+                    sfoModAlpha.Insert(0, alphaWChar);
 
                     foreach (string value in sfoModK)
                     {

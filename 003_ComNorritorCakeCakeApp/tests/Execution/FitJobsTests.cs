@@ -210,6 +210,19 @@ public class FitJobsTests(RSession r)
         Assert.Equal(19.4511620832, total.Dt50, 1e-3);
         Assert.Equal(75.1918761937, total.Dt90, 1e-3);
         Assert.Equal(100, total.Observed[0], 1e-6);
+
+        if (type == ModelType.WS_SFO_Mod)
+        {
+            // The simple statistical summary lists the derived alpha_Parent_W before alpha_Parent_S
+            // in every cell: its bounds are those of alpha_Parent_S times beta, its p-value theirs.
+            var parent = model.DefaultTopology.ParentCompartments.Single(c => c.Model.Type == type);
+            var summary = new FitSequenceCompartmentSimpleStatisticalSummaryData(results, parent, type, "Parent_W", "System 1", 50);
+            string[] Alphas(string cell) => cell.Split([Environment.NewLine], StringSplitOptions.None).Skip(1).Take(2).ToArray();
+            Assert.Equal(["alpha_Parent_W", "alpha_Parent_S"], Alphas(summary.FittedValues).Select(l => l.Split(':')[0]));
+            Assert.Equal(Alphas(summary.PValues)[1], Alphas(summary.PValues)[0]);
+            var lower = Alphas(summary.LowerCI).Select(double.Parse).ToArray();
+            Assert.Equal(2 * lower[1], lower[0], 2 * lower[1] * 1e-3);
+        }
     }
 
     [Fact]

@@ -400,9 +400,14 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 		{
 			var link = Links.Single(x => (x.Source == source && x.Destination == destination) || (x.Source == destination && x.Destination == source));
 			// A bidirectional active link may take two toggles to become inactive, and the loop
-			// exits at once if it is already inactive.
-			while (link.Active)
+			// exits at once if it is already inactive, or once a toggle leaves the link as it was
+			// (the data-loss warning was cancelled, or the link cannot be toggled).
+			var wasReversed = !link.IsReversed;
+			while (link.Active && link.IsReversed != wasReversed)
+			{
+				wasReversed = link.IsReversed;
 				ToggleLink(link);
+			}
 		}
 
 		// Internal Methods (4) 

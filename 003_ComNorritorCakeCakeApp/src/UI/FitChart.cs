@@ -136,30 +136,30 @@ public class FitChart
 						ca.AxisY.Minimum = double.NaN;
 						break;
 				}
+			}
 
-				// These curves are added inside the compartment loop, so with several compartments
-				// a series with the same name is added again.
-				foreach (FitMetCurve curve in this.Curves)
+			// These curves are added once, after every compartment's series, which SetSeries
+			// counts by position.
+			foreach (FitMetCurve curve in this.Curves)
+			{
+				switch (curve)
 				{
-					switch (curve)
+					case FitMetCurve.Lower95:
+					case FitMetCurve.Upper95:
+					case FitMetCurve.Tolerance:
+					case FitMetCurve.DT1000_FFM1:
+					case FitMetCurve.DT1000_FFM_DATA:
+					case FitMetCurve.DT_DATA_FFM1:
 					{
-						case FitMetCurve.Lower95:
-						case FitMetCurve.Upper95:
-						case FitMetCurve.Tolerance:
-						case FitMetCurve.DT1000_FFM1:
-						case FitMetCurve.DT1000_FFM_DATA:
-						case FitMetCurve.DT_DATA_FFM1:
-						{
-							Series metCurve = this.Chart.Series.Add(curve.GetDescription());
-							metCurve.ChartType = SeriesChartType.Spline;
-							metCurve.Color = curve.PlotColour();
-							metCurve.MarkerSize = MarkerScale;
-							metCurve.BorderWidth = 1;
-							metCurve.MarkerStyle = MarkerStyle.None;
-							metCurve.BorderDashStyle = ChartDashStyle.Dash;
-							metCurve.Tag = curve.DisplayCurveName();
-							break;
-						}
+						Series metCurve = this.Chart.Series.Add(curve.GetDescription());
+						metCurve.ChartType = SeriesChartType.Spline;
+						metCurve.Color = curve.PlotColour();
+						metCurve.MarkerSize = MarkerScale;
+						metCurve.BorderWidth = 1;
+						metCurve.MarkerStyle = MarkerStyle.None;
+						metCurve.BorderDashStyle = ChartDashStyle.Dash;
+						metCurve.Tag = curve.DisplayCurveName();
+						break;
 					}
 				}
 			}

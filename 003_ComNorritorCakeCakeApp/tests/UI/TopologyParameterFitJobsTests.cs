@@ -95,6 +95,8 @@ public class TopologyParameterFitJobsTests
     var dataSet = AddDataSet(harness, "A1", 0, 10, 20);
     Answering(() => MouseClick(Named<Linkage>(topology, "p_a1")), Press("Cancel"));
     Assert.True(parent.Metabolites.Select(m => m.Name).SequenceEqual(["A1"]));
+    Answering(() => topology.BreakLinkBetweenCompartments(Named<CompartmentDisplay>(topology, "parentDisplay"), a1), Press("Cancel"));
+    Assert.True(parent.Metabolites.Select(m => m.Name).SequenceEqual(["A1"]));
     Answering(() => MouseClick(Named<Linkage>(topology, "p_a1")), Press("Continue"));
     Assert.Empty(parent.Metabolites);
     Assert.False(Named<CompartmentDisplay>(topology, "a1display").Active);
@@ -325,6 +327,59 @@ public class TopologyParameterFitJobsTests
     harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("fitSummariesTabPage");
     var summaries = harness.Get<FitSummariesTabControl>("fitSummariesTabControl").FitSummariesDataGridView;
     Assert.True(summaries.Rows.Cast<DataGridViewRow>().Any(r => r.Cells.Cast<DataGridViewCell>().Any(c => c.Value?.ToString()?.Contains("SFO") == true)));
+
+    // The dialog keeps its choices: NAFTA, checked on an earlier showing, is still checked after
+    // a data set was deleted.
+    ChooseGuideline(harness, "EpaRadioButton");
+    AddDataSet(harness, "Parent", 100, 80, 55, 30, 10, 4);
+    Answering(() => harness.Click("runFitToolStripMenuItem"), dialog =>
+    {
+      Descendants(dialog).OfType<CheckBox>().Single(c => c.Text == "NAFTA Process").Checked = true;
+      return Press("Cancel")(dialog);
+    });
+    harness.Get<TabControl>("tabs").SelectedTab = harness.Get<TabPage>("dataTab");
+    Answering(harness.Get<Button>("deleteDataSet").PerformClick, Press("Yes"));
+    Assert.Equal("Soil 1", model.Data.Single().Name);
+    var shown = new List<CheckBox>();
+    Answering(() => harness.Click("runFitToolStripMenuItem"), dialog =>
+    {
+      shown.AddRange(Descendants(dialog).OfType<CheckBox>().Where(c => c.Text is "NAFTA Process" or "Soil 1"));
+      return Press("Cancel")(dialog);
+    });
+    Assert.True(shown.Count == 2 && shown.All(c => c.Checked));
+
+    // A new data set of a second group whose topology has A1 is locked out while NAFTA stays
+    // chosen for the first group.
+    var newGroup = harness.Get<Button>("newDataGroupButton");
+    newGroup.PerformClick();
+    Answering(newGroup.PerformClick, dialog =>
+    {
+      Named<CheckBox>(dialog, "emptyDataSetButton").Checked = true;
+      return Press("Create")(dialog);
+    });
+    var selector = harness.Get<TopologyControl>("topologyControl").dataGroupSelectorCombobox;
+    selector.SelectedIndex = 1;
+    MouseClick(Named<Linkage>(harness.Get<TopologyControl>("topologyControl"), "p_a1"));
+    var metabolites = new DataSet(model) { Name = "Soil M" };
+    for (var i = 0; i < 6; i++)
+    {
+      var observation = new Observation(2 * i, model.GetTopology(model.DataGroups[1]).CompartmentNames);
+      observation.SetValue("Parent", 100 - 15 * i);
+      observation.SetValue("A1", 10 + i);
+      metabolites.Data.Add(observation);
+    }
+
+    model.Data.Add(metabolites);
+    harness.Get<UiBindings>("bindings").DataPanelBindings.AddDataSet(metabolites);
+    selector.SelectedIndex = 0;
+    shown.Clear();
+    Answering(() => harness.Click("runFitToolStripMenuItem"), dialog =>
+    {
+      shown.AddRange(Descendants(dialog).OfType<CheckBox>().Where(c => c.Text is "NAFTA Process" or "Soil M"));
+      return Press("Cancel")(dialog);
+    });
+    Assert.True(shown[0].Checked && shown[0].Enabled);
+    Assert.False(shown[1].Checked || shown[1].Enabled);
   }
 
   [Fact]

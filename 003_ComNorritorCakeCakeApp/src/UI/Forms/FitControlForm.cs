@@ -136,6 +136,7 @@ public class FitControlForm : Form
 
         RebuildParentModelControls( bindings );
         RebuildDataSetControls( bindings );
+        NaftaCheckBox_CheckedChanged( naftaCheckBox, EventArgs.Empty );
         UpdatePrimaryMetaboliteWarning();
 
         // show an error if the number of controls for Data sets is zero
@@ -298,7 +299,6 @@ public class FitControlForm : Form
         // toggled, because RecalculateFitNumber counts every checked box in the models panel,
         // including this one.
         naftaCheckBox.CheckStateChanged += CheckBox_CheckedChanged;
-        naftaCheckBox.CheckedChanged += NaftaCheckBox_CheckedChanged;
         if ( isDefaultMode )
         {
             flowLayoutPanelModels.Controls.Add( naftaCheckBox );
@@ -322,6 +322,10 @@ public class FitControlForm : Form
             }
 
         }
+
+        // Subscribed after the restore, which would otherwise walk the data set boxes of the last
+        // showing; ShowDialog applies the restored state once the data set boxes are rebuilt.
+        naftaCheckBox.CheckedChanged += NaftaCheckBox_CheckedChanged;
     }
 
     /// <summary>

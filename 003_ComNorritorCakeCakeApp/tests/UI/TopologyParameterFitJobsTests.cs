@@ -357,9 +357,10 @@ public class TopologyParameterFitJobsTests
       Named<CheckBox>(dialog, "emptyDataSetButton").Checked = true;
       return Press("Create")(dialog);
     });
-    var selector = harness.Get<TopologyControl>("topologyControl").dataGroupSelectorCombobox;
+    var topology = harness.Get<TopologyControl>("topologyControl");
+    var selector = topology.dataGroupSelectorCombobox;
     selector.SelectedIndex = 1;
-    MouseClick(Named<Linkage>(harness.Get<TopologyControl>("topologyControl"), "p_a1"));
+    MouseClick(Named<Linkage>(topology, "p_a1"));
     var metabolites = new DataSet(model) { Name = "Soil M" };
     for (var i = 0; i < 6; i++)
     {

@@ -402,11 +402,12 @@ namespace Com.Norritor.Cake.CakeApp.UI.Controls
 			// A bidirectional active link may take two toggles to become inactive, and the loop
 			// exits at once if it is already inactive, or once a toggle leaves the link as it was
 			// (the data-loss warning was cancelled, or the link cannot be toggled).
-			var wasReversed = !link.IsReversed;
-			while (link.Active && link.IsReversed != wasReversed)
+			while (link.Active)
 			{
-				wasReversed = link.IsReversed;
+				var wasReversed = link.IsReversed;
 				ToggleLink(link);
+				if (link.Active && link.IsReversed == wasReversed)
+					break;
 			}
 		}
 
